@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace CollectSearch.GUI.Common
+{
+    public class LoadTabInfo
+    {
+        public int tabId;
+        public List<String> subTabs;
+    }
+}

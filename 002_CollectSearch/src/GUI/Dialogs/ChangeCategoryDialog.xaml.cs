@@ -1,0 +1,59 @@
+using CollectSearch.GUI.ViewModels;
+using DataLayer;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+
+namespace CollectSearch.GUI.Dialogs
+{
+    /// <summary>
+    /// Interaction logic for ChangeTagDialog.xaml
+    /// </summary>
+    public partial class ChangeTagDialog : Window
+    {
+        public Tag NewTag;
+        public List<Tag> TagList;
+
+        public ChangeTagDialog()
+        {
+            InitializeComponent();
+
+            ChangeTagDialogModel viewModel = new ChangeTagDialogModel();
+
+            this.DataContext = viewModel;
+
+            TagListDataGrid.Columns[0].Header = CollectSearch.GUI.LocalResources.TagDialogRes.TagListDataGrid_Columns_0_Header;
+            TagListDataGrid.Columns[1].Header = CollectSearch.GUI.LocalResources.TagDialogRes.TagListDataGrid_Columns_1_Header;
+        }
+
+        public ChangeTagDialog(Project project)
+        {
+            InitializeComponent();
+
+            ChangeTagDialogModel viewModel = new ChangeTagDialogModel(project);
+
+            this.DataContext = viewModel;
+
+            TagListDataGrid.Columns[0].Header = CollectSearch.GUI.LocalResources.TagDialogRes.TagListDataGrid_Columns_0_Header;
+            TagListDataGrid.Columns[1].Header = CollectSearch.GUI.LocalResources.TagDialogRes.TagListDataGrid_Columns_1_Header;
+        }
+
+        public ChangeTagDialog(Record record)
+        {
+            InitializeComponent();
+
+            ChangeTagDialogModel viewModel = new ChangeTagDialogModel(record);
+
+            this.DataContext = viewModel;
+
+            TagListDataGrid.Columns[0].Header = CollectSearch.GUI.LocalResources.TagDialogRes.TagListDataGrid_Columns_0_Header;
+            TagListDataGrid.Columns[1].Header = CollectSearch.GUI.LocalResources.TagDialogRes.TagListDataGrid_Columns_1_Header;
+        }
+
+        private void btnOK_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using CollectSearch.GUI.Common;
+using DataLayer;
+using Utilities.Global;
+using CollectSearch.GUI.Common.Messengers;
+namespace CollectSearch.GUI.Managers
+{
+    class WebRecordManager : RecordManager
+    {
+        public override Record DeleteRecord(Record record)
+        {
+            if (record.RecordType != "Web Page" && record.RecordType != "Web Image")
+            {
+                return null;
+            }
+            Record nextCurrentRecord = base.DeleteRecord(record);
+            return nextCurrentRecord;
+        }
+    }
+}

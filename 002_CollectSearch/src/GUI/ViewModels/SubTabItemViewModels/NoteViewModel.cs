@@ -1,0 +1,10 @@
+namespace CollectSearch.GUI.ViewModels.SubTabItemViewModels
+{
+    class NoteViewModel : SubTabItemViewModelBase
+    {
+        public NoteViewModel()
+        {
+
+        }
+    }
+}

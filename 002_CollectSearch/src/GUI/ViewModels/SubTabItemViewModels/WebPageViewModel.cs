@@ -1,0 +1,10 @@
+namespace CollectSearch.GUI.ViewModels.SubTabItemViewModels
+{
+    class WebPageViewModel : SubTabItemViewModelBase
+    {
+        public WebPageViewModel()
+        {
+            MyDocumentType = Common.SubTabItemType.WEB;
+        }
+    }
+}

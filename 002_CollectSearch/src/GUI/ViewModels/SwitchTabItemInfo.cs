@@ -1,0 +1,8 @@
+namespace CollectSearch.GUI.ViewModels
+{
+    class SwitchTabItemInfo
+    {
+        public int TabItemTabId;
+        public int SwitchToTabIndex;
+    }
+}

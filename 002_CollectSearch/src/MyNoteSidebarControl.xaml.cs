@@ -1,0 +1,24 @@
+using System.Windows;
+using System.Windows.Controls;
+using CollectSearch.GUI.Common.Messengers;
+
+namespace CollectSearch
+{
+    public partial class MyNoteSidebarControl : UserControl
+    {
+        public MyNoteSidebarControl()
+        {
+            InitializeComponent();
+        }
+
+        void myNoteExpandButton_Click(object sender, RoutedEventArgs e)
+        {
+            ProjectBasedMessenger.NotifyColleagues("TabItem Note Pad Expand");
+        }
+
+        private void btnAddNote_Click(object sender, RoutedEventArgs e)
+        {
+            ProjectBasedMessenger.NotifyColleagues("TabItem Add Tab Note");
+        }
+    }
+}

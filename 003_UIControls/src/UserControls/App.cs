@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace UserControls
+{
+    public class App : Application
+    {
+        public App()
+        {
+        }
+    }
+}
