@@ -1,0 +1,31 @@
+// Stand-in for the Wpf.SplitButton library (assembly Wpf.SplitButton), which no package registry serves.
+// A button whose menu items drop down as a real ContextMenu; only the members the program uses.
+using System.Collections.ObjectModel;
+using System.Windows.Controls;
+
+namespace Wpf.Controls
+{
+    public class SplitButton : Button
+    {
+        private readonly ObservableCollection<object> _items = new ObservableCollection<object>();
+
+        public SplitButton()
+        {
+            ContextMenu menu = new ContextMenu();
+            menu.ItemsSource = _items;
+            ContextMenu = menu;
+        }
+
+        /// <summary>The drop-down items (MenuItem, Separator).</summary>
+        public ObservableCollection<object> Items
+        {
+            get { return _items; }
+        }
+
+        /// <summary>The same drop-down items, under the name the main toolbar's XAML uses.</summary>
+        public ObservableCollection<object> ButtonMenuItemsSource
+        {
+            get { return _items; }
+        }
+    }
+}
