@@ -7,7 +7,6 @@ using System.Net;
 
 
 using DataLayer;
-using DataUtilities.HtmlUtil;
 using Utilities.Global;
 
 namespace CaptureUtils

@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
-using Office = Microsoft.Office.Core;
 using Microsoft.Office.Interop.Outlook;
 
 namespace CaptureUtils

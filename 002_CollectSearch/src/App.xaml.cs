@@ -1,5 +1,4 @@
 using CollectSearch.Properties;
-using Microsoft.Shell;
 using System;
 using System.Windows;
 using System.IO.MemoryMappedFiles;

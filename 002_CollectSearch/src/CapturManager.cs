@@ -23,7 +23,7 @@ using Utilities;
 using UIControls;
 using System.Drawing.Drawing2D;
 using CollectSearch.GUI.Common;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using CollectSearch.GUI.Dialogs;
 using CollectSearch.GUI.LocalResources;
 using CollectSearch.GUI.ViewModels;

@@ -35,7 +35,7 @@ namespace CollectSearch
                 {
                     return Dispatcher.CurrentDispatcher;
                 }
-                else if (Mode == MainThreadMode.WPF)
+                else if (Mode == MainThreadMode.Application)
                 {
                     return Nested.Instance;
                 }

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 
 namespace CollectSearch
 {

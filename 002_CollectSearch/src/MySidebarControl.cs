@@ -3,11 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 
-using CollectSearch.Service;
 using System.Windows.Media.Animation;
-using CollectSearch.GUI.Common.Messengers;
-using MvvmFramework;
-using WPFToolkit.Utilities;
 using System.Windows.Documents.Serialization;
 
 namespace CollectSearch

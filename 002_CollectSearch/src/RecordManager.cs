@@ -11,9 +11,8 @@ using System.Threading;
 using System.Windows.Threading;
 using DataLayer;
 
-using CollectSearch.GUI.Common.Services;
 using CollectSearch.GUI.Common;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using CollectSearch.GUI.ViewModels;
 using Smith.WPF.HtmlEditor;
 using mshtml;
@@ -27,8 +26,6 @@ using System.Data.Objects;
 using Microsoft.Win32;
 using System.Net.NetworkInformation;
 
-using CollectSearch.GUI.Views.ProjectTabItemViews;
-using CollectSearch.GUI.UserControls;
 using Utilities;
 
 

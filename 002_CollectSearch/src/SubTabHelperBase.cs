@@ -1,6 +1,5 @@
 using System;
 using VwRecord=DataLayer.Record;
-using vcis = CollectSearch.GUI.Common.Messengers.ProjectBasedMessenger;
 using vcg = CollectSearch.GUI.Common.Globals;
 using vv = CollectSearch.GUI.Views.SubTabItemViews;
 using vcl=CollectSearch.GUI.LocalResources.SubTabHelperRes;

@@ -1,5 +1,5 @@
 using System;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using DataLayer;
 using System.Windows.Media;
 using System.Windows;

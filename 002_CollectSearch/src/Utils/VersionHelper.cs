@@ -14,7 +14,6 @@ using System.Diagnostics;
 using System.Drawing;
 using CollectSearch.GUI.Common;
 using System.Windows.Threading;
-using CollectSearch.GUI.CommandProcess.NewProject;
 #endregion
 
 namespace CollectSearch.Utils

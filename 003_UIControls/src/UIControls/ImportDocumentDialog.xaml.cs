@@ -9,6 +9,8 @@ namespace UIControls
         IsLink,
         IsMove,
         IsCopy,
+        COPY_AND_MOVE_TO_PROJECT,
+        PRESENT_WINDOW,
     }
     public partial class ImportDocumentDialog : Window
     {

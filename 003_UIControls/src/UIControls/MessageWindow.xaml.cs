@@ -131,11 +131,11 @@ namespace UIControls
                 {
                     case MessageBoxButton.YesNoCancel:
                     case MessageBoxButton.YesNo:                        
-                        return UserControls.LocalResources.MessageWindow.YesCaption;
+                        return CollectSearch.GUI.LocalResources.MessageWindowRes.YesCaption;
                     case MessageBoxButton.OK: 
                     case MessageBoxButton.OKCancel:                        
                     default:
-                        return UserControls.LocalResources.MessageWindow.OkCaption;
+                        return CollectSearch.GUI.LocalResources.MessageWindowRes.OkCaption;
                 }
             }
         }
@@ -148,9 +148,9 @@ namespace UIControls
                 {
                     case MessageBoxButton.YesNoCancel:
                     case MessageBoxButton.YesNo:
-                        return UserControls.LocalResources.MessageWindow.NoCaption;
+                        return CollectSearch.GUI.LocalResources.MessageWindowRes.NoCaption;
                     case MessageBoxButton.OKCancel:
-                        return UserControls.LocalResources.MessageWindow.CancelCaption;
+                        return CollectSearch.GUI.LocalResources.MessageWindowRes.CancelCaption;
                     case MessageBoxButton.OK:
                     default:
                         return "";
@@ -175,7 +175,7 @@ namespace UIControls
                 switch (MessageButtons)
                 {
                     case MessageBoxButton.YesNoCancel:
-                        return UserControls.LocalResources.MessageWindow.CancelCaption;
+                        return CollectSearch.GUI.LocalResources.MessageWindowRes.CancelCaption;
                     case MessageBoxButton.OK:
                     case MessageBoxButton.OKCancel:
                     case MessageBoxButton.YesNo:

@@ -77,7 +77,10 @@ namespace CollectSearch.GUI.Common
     {
         PROJECT_TREE = 0,
         PROJECT_INFO = 1,
-        RECORD_INFO = 2        
+        RECORD_INFO = 2,
+        Project = PROJECT_INFO,
+        Record = RECORD_INFO,
+        EmailFile = 3
     }
 
     public enum FileExtension 
@@ -101,7 +104,8 @@ namespace CollectSearch.GUI.Dialogs
     {
         OPEN = 0,
         NEW = 1,
-        QUIT = 2
+        QUIT = 2,
+        RESTORE = OPEN
     }
 }
 

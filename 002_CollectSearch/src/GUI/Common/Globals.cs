@@ -694,9 +694,14 @@ namespace CollectSearch.GUI.Common
             set;
         }
 
+        public static void WriteErrLog(string message)
+        {
+            Utilities.Global.Global.Logger.Error(message);
+        }
+
         public static void SaveToDabase()
         {
-            JinaLocalDatabaseEntities DatabasesContext = DataRepository.GetDatabasesContext();
+            IxderaLocalDatabaseEntities DatabasesContext = DataRepository.GetDatabasesContext();
             DatabasesContext.SaveChanges();
         }
 

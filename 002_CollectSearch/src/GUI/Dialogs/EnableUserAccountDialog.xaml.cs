@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using Gui = CollectSearch.GUI;
 using System.Net;
 using System.Windows.Forms;
-using CollectSearch.Model;
 using System.Diagnostics;
 using Microsoft.Windows.Controls;
 using System.Web.Security;

@@ -10,7 +10,7 @@ using Utilities;
 using DataLayer;
 
 using CollectSearch.GUI.Common;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using CollectSearch.GUI.ViewModels;
 using CollectSearch.GUI.Views;
 using CollectSearch.GUI.LocalResources;

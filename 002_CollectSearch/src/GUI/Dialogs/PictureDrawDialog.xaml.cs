@@ -5,12 +5,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
 using System.Windows.Input;
-using CollectSearch.GUI.Definitions;
 using DataLayer;
-using CollectSearch.GUI.Utilities.Components;
-using CollectSearch.GUI.Utilities;
-using CollectSearch.GUI.UserControls;
-using CollectSearch.GUI.Definitions.Operation;
 using System.Windows.Ink;
 
 namespace CollectSearch.GUI.Dialogs

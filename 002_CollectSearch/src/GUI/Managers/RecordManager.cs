@@ -5,7 +5,7 @@ using System.Windows;
 using CollectSearch.GUI.Common;
 using DataLayer;
 using Utilities.Global;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using System.IO;
 
 namespace CollectSearch.GUI.Managers

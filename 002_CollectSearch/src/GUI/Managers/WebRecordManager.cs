@@ -1,7 +1,6 @@
 using CollectSearch.GUI.Common;
 using DataLayer;
 using Utilities.Global;
-using CollectSearch.GUI.Common.Messengers;
 namespace CollectSearch.GUI.Managers
 {
     class WebRecordManager : RecordManager

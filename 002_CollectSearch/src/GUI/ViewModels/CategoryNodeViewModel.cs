@@ -1,6 +1,5 @@
 using CollectSearch.GUI.Dialogs;
 using CollectSearch.GUI.LocalResources;
-using CollectSearch.GUI.Utilities;
 using DataLayer;
 using MvvmFoundation.Wpf;
 using System;
@@ -24,7 +23,7 @@ namespace CollectSearch.GUI.ViewModels
 
         #region Constructors
         public CategoryNodeViewModel(Category category, TypeNodeViewModel parentState)
-            : base(parentState, highlightRed: true)
+            : base(parentState, lazyLoadChildren: true)
         {
             this._category = category;
 

@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
 using CollectSearch.GUI.Common;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using CollectSearch.GUI.Dialogs;
 using CollectSearch.GUI.LocalResources;
 using DataLayer;

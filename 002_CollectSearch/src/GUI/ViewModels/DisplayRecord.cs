@@ -5,8 +5,6 @@
  * stamps a modify time and saves the shared context.
  */
 using CollectSearch.GUI.Common;
-using CollectSearch.Utilities;
-using CollectSearch.Utilities.Helpers;
 using DataLayer;
 using MvvmFoundation.Wpf;
 using System;

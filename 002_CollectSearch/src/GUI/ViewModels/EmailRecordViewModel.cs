@@ -18,7 +18,7 @@ using System.Windows.Input;
 using CollectSearch.Common;
 using CollectSearch.GUI.Common;
 using CollectSearch.GUI.LocalResources;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using DataLayer;
 using MvvmFoundation.Wpf;
 using UIControls;
@@ -337,7 +337,7 @@ namespace CollectSearch.GUI.ViewModels
                 // parsed date is saved without setting ReCreateSummary.
                 if (DateTime.TryParse(value, out capDate))
                 {
-                    CurrentRecord.CaptureDate = capDate;
+                    CurrentRecord.PublishedDate = capDate;
                     if (CurrentRecord != null && !_isLoadingRecord)
                     {
                         CurrentRecord.LastModifyTime = DateTime.UtcNow;
@@ -573,11 +573,11 @@ namespace CollectSearch.GUI.ViewModels
         {
             object workData = null;
             CancelAllProcesses();
-            var bw = CreateBackgroundWorker(stopPrevious: true, processBgWork: delegate(object o, DoWorkEventArgs e)
+            var bw = CreateBackgroundWorker(allowCancellation: true, doWorkEventHandler: delegate(object o, DoWorkEventArgs e)
             {
                 for (int i = 0; i < 100000; i++) { }
                 return;
-            }, processComplete: delegate(object o, RunWorkerCompletedEventArgs e)
+            }, runWorkerCompletedEventHandler: delegate(object o, RunWorkerCompletedEventArgs e)
             {
                 Exception error = e.Error;
             });

@@ -5,21 +5,12 @@ namespace CollectSearch.GUI.ViewModels
     using MvvmFoundation.Wpf;
     using UIControls;
     using CollectSearch.GUI.Common;
-    using CollectSearch.GUI.Styles.StyleDictionaries;
     using DataLayer;
-    using CollectSearch.GUI.ViewModels.Dialogs;
-    using Utilities.Events;
     using Utilities.Global;
-    using CollectSearch.GUI.ViewModels.Directories.FileExplorer;
     using CollectSearch.GUI.Managers;
-    using Utilities.Common;
-    using CollectSearch.GUI.Common.Messengers;
+    using static CollectSearch.GUI.Common.Messengers;
     using CollectSearch.Common;
     #region Capture Engine
-    using WinUIAction;
-    using Configruation;
-    using AutoCaptureUtils;
-    using Utilities.Capture;
     #endregion
 
     class FloatingToolbarModel : ViewModelBase

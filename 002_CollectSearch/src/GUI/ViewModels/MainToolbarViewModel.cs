@@ -18,7 +18,6 @@ using CollectSearch.GUI.Common;
 using CollectSearch.GUI.Managers;
 using System.Windows;
 using DAL = DataLayer;
-using MODL = CollectSearch.GUI.Models;
 using LocalRes = CollectSearch.GUI.LocalResources;
 using System.Windows.Forms;
 using System.Configuration;

@@ -1,14 +1,13 @@
 using CollectSearch.GUI.Common;
 using CollectSearch.GUI.LocalResources;
 using CollectSearch.GUI.Managers;
-using CollectSearch.GUI.Utilities;
 using DataLayer;
 using MvvmFoundation.Wpf;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using Utilities.Global;
 
 namespace CollectSearch.GUI.ViewModels

@@ -20,7 +20,7 @@ namespace CollectSearch.GUI.ViewModels
         {
             get
             {
-                JinaLocalDatabaseEntities t_MyEFModel = DataRepository.GetDatabasesContext(true);
+                IxderaLocalDatabaseEntities t_MyEFModel = DataRepository.GetDatabasesContext(true);
                 int count = t_MyEFModel.Projects.Where(x => x.CreatedDate.Year == _year.Year && x.CreatedDate.Month == _year.Month).Count();
                 if (count > 0)
                 {

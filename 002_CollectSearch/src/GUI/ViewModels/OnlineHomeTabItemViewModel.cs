@@ -1,6 +1,5 @@
 using MvvmFoundation.Wpf;
 using System.Windows.Controls;
-using CollectSearch.GUI.Common.Messengers;
 
 namespace CollectSearch.GUI.ViewModels
 {

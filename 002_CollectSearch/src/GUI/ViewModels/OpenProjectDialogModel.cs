@@ -2,8 +2,7 @@ namespace CollectSearch.GUI.ViewModels
 {
     using CollectSearch.Common;
     using CollectSearch.GUI.Common;
-    using CollectSearch.GUI.Common.Messengers;
-    using CollectSearch.GUI.Common.UIConstant;
+    using static CollectSearch.GUI.Common.Messengers;
     using CollectSearch.GUI.Dialogs;
     using CollectSearch.GUI.LocalResources;
     using CollectSearch.GUI.Managers;
@@ -17,8 +16,7 @@ namespace CollectSearch.GUI.ViewModels
     using System.Linq;
     using System.Windows;
     using System.Windows.Input;
-    using CollectSearch.GUI.Dialogs.OpenProjectDialog;
-    using AutoCaptureUtils;
+    using static CollectSearch.GUI.Dialogs.OpenProjectDialog;
 
     class OpenProjectDialogModel : ViewModelBase
     {

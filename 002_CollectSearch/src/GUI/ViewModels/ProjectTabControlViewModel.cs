@@ -1,6 +1,6 @@
 using System;
 using CollectSearch.GUI.Common;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using System.Windows;
 using DataLayer;
 

@@ -30,7 +30,6 @@ using CollectSearch.GUI.Managers;
 using Globals = CollectSearch.GUI.Common.Globals;
 using System.Windows.Controls;
 using CollectSearch.GUI.Dialogs;
-using CollectSearch.GUI.XamlConvertors;
 
 
 namespace CollectSearch.GUI.ViewModels

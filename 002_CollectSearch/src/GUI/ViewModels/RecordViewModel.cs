@@ -17,7 +17,7 @@ using System.Windows.Input;
 
 using CollectSearch.Common;
 using CollectSearch.GUI.Common;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using CollectSearch.GUI.LocalResources;
 
 using DataLayer;

@@ -1,4 +1,3 @@
-using CollectSearch.GUI.Utilities;
 using DataLayer;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -80,7 +80,7 @@ namespace CollectSearch.GUI.ViewModels
         {
             SearchResultList = new List<SearchResultData>();
             SearchRecordResultList = new List<SearchResultData>();
-            JinaLocalDatabaseEntities context = DataRepository.GetDatabasesContext();
+            IxderaLocalDatabaseEntities context = DataRepository.GetDatabasesContext();
             var collectionList = context.Projects.Where(x => x.ProjectName.Contains(SearchString)).ToList();
             if (collectionList != null || collectionList.Count > 0)
             {

@@ -14,7 +14,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Collections.Generic;
 using System.Linq;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using CollectSearch.GUI.Common;
 using DataLayer;
 using MvvmFoundation.Wpf;
@@ -339,7 +339,7 @@ namespace CollectSearch.GUI.ViewModels
                 //save all changes to database
                 try
                 {
-                    JinaLocalDatabaseEntities jinaContext = DataRepository.GetDatabasesContext();
+                    IxderaLocalDatabaseEntities jinaContext = DataRepository.GetDatabasesContext();
                     // Persists the changed TabIndex and LastModifyTime values of the edited Tab
                     // entities. On failure the error is logged and a generic ApplicationException
                     // is thrown, so the rebuild and selection below do not run.
@@ -533,7 +533,7 @@ namespace CollectSearch.GUI.ViewModels
             //save all changes to database
             try
             {
-                JinaLocalDatabaseEntities jinaContext = DataRepository.GetDatabasesContext();
+                IxderaLocalDatabaseEntities jinaContext = DataRepository.GetDatabasesContext();
                 jinaContext.SaveChanges();
             }
             catch (Exception ex)
@@ -739,7 +739,7 @@ namespace CollectSearch.GUI.ViewModels
                         if (tab is SectionTabItemViewModel)
                         {
                             //save the changes when detach for data 
-                            JinaLocalDatabaseEntities jinaContext = DataRepository.GetDatabasesContext();
+                            IxderaLocalDatabaseEntities jinaContext = DataRepository.GetDatabasesContext();
                             jinaContext.SaveChanges();
                         }
                         // Detach runs for every tab view model being left, not only section tabs.
@@ -894,7 +894,7 @@ namespace CollectSearch.GUI.ViewModels
             {
                 // A failed save of the access time is only logged here, whereas MoveTab and
                 // DeleteTab rethrow as ApplicationException.
-                JinaLocalDatabaseEntities jinaContext = DataRepository.GetDatabasesContext();
+                IxderaLocalDatabaseEntities jinaContext = DataRepository.GetDatabasesContext();
                 jinaContext.SaveChanges();
             }
             catch (Exception ex)

@@ -16,7 +16,7 @@ using MvvmFoundation.Wpf;
 
 using System.Windows.Input;
 using System.Data.Objects;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using System.Data;
 using Utilities.Global;
 using System.Web;

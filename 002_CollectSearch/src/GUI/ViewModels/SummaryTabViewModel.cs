@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using CollectSearch.GUI.Common;
 using MvvmFoundation.Wpf;
 using System.Windows.Documents;
-using Utilities.DataLayer;
 
 namespace CollectSearch.GUI.ViewModels
 {

@@ -2,7 +2,7 @@ using CollectSearch.GUI.Common;
 using MvvmFoundation.Wpf;
 using System.Windows;
 using System.Windows.Controls;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using DataLayer;
 
 namespace CollectSearch.GUI.ViewModels

@@ -11,7 +11,7 @@ namespace CollectSearch.GUI.ViewModels
     class TagNodeViewModel : TreeViewItemViewModel
     {
         readonly Tag _tag;
-        private JinaLocalDatabaseEntities MyEFModel = DataRepository.GetDatabasesContext();
+        private IxderaLocalDatabaseEntities MyEFModel = DataRepository.GetDatabasesContext();
         private ICommand _deleteTagCommand;
         private string _deleteTagMenuItemHeader;
         

@@ -5,7 +5,7 @@ namespace CollectSearch.GUI.ViewModels
     class TagNodeViewModel2 : TreeViewItemViewModel
     {
         readonly Tag _tag;
-        private JinaLocalDatabaseEntities MyEFModel = DataRepository.GetDatabasesContext();
+        private IxderaLocalDatabaseEntities MyEFModel = DataRepository.GetDatabasesContext();
         
         public TagNodeViewModel2(Tag tag, TypeNodeViewModel parentState)
             : base(parentState, true)

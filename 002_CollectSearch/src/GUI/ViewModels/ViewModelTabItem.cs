@@ -6,17 +6,8 @@
  */
 using System;
 using System.Windows;
-using CollectSearch.GUI.Base.UndoRedo;
 using System.ComponentModel;
 using MvvmFoundation.Wpf;
-using CaptureScreen;
-using UndoRedo;
-using WpfExtensions;
-using CollectSearch.GUI.Base.Commands.UndoRedo;
-using zipUtils;
-using CollectSearch.GUI.Base.Engine;
-using CollectSearch.GUI.Base.Commands;
-using CollectSearch.GUI.Base.Commands.SectionTabControl;
 
 namespace CollectSearch.GUI.ViewModels
 {

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using CollectSearch.GUI.UIControls;
+using UIControls;
 using System.Configuration;
 using System.Diagnostics;
 using CollectSearch.GUI.LocalResources;

@@ -8,19 +8,12 @@ using System.Windows.Media;
 
 using System.Windows.Automation;
 
-using CollectSearch.Utilities;
 
 using DataLayer;
-using CollectSearch.Helpers;
-using CollectSearch.BizLayer;
 
-using CollectSearch.FakeCtrl;
 
-using CollectSearch.UserControls;
 using CollectSearch.GUI.ViewModels;
-using CollectSearch.GUI.HandyControl;
 
-using CollectSearch.Security.PrincipalAgent;
 
 namespace CollectSearch.GUI.Views
 {

@@ -1,5 +1,5 @@
 using CollectSearch.GUI.Common;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using CollectSearch.GUI.Dialogs;
 using CollectSearch.GUI.ViewModels;
 using DataLayer;
@@ -10,7 +10,6 @@ using Brushes = System.Windows.Media.Brushes;
 using Image = System.Windows.Controls.Image;
 
 using Color = System.Windows.Media.Color;
-using LocalizationManager = WpfLocalizationControls.LocalizationManager;
 using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
 using System;
@@ -18,6 +17,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using ViewBase = CollectSearch.GUI.Common.ViewBase;
 
 namespace CollectSearch.GUI.Views
 {

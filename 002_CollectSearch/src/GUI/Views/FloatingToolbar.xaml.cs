@@ -28,12 +28,8 @@ using Utilities.Global;
 
 using CollectSearch.GUI.Common;
 using CollectSearch.GUI.Dialogs;
-using CollectSearch.Security;
-using CollectSearch.Security.Messages;
 using CollectSearch.GUI.LocalResources;
-using CollectSearch.GUI.Common.Messengers;
 using CollectSearch.GUI.ViewModels;
-using CollectSearch.GUI.Components.SettingManager;
 using CollectSearch.Utils;
 
 namespace CollectSearch.GUI.Views

@@ -13,7 +13,7 @@ using System.ComponentModel;
 
 using CollectSearch.GUI.ViewModels;
 using CollectSearch.GUI.Common;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using CollectSearch.GUI.LocalResources;
 using System.Windows.Threading;
 using System.Windows.Forms.Integration;

@@ -8,7 +8,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using CollectSearch.GUI.Common;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using CollectSearch.GUI.Dialogs;
 using CollectSearch.GUI.ViewModels;
 using DataLayer;

@@ -11,7 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 
 using CollectSearch.GUI.Common;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using CollectSearch.GUI.Dialogs;
 using CollectSearch.GUI.ViewModels;
 

@@ -1,9 +1,8 @@
 using CollectSearch.GUI.Common;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using CollectSearch.GUI.Dialogs;
 using CollectSearch.GUI.LocalResources;
 using CollectSearch.GUI.Managers;
-using CollectSearch.GUI.ResourceAccess;
 using CollectSearch.GUI.ViewModels;
 using DataLayer;
 using MvvmFoundation.Wpf;
@@ -17,6 +16,7 @@ using System.Configuration;
 using System.Diagnostics;
 using System.Data.Objects;
 using Utilities.Global;
+using ViewBase = CollectSearch.GUI.Common.ViewBase;
 
 namespace CollectSearch.GUI.Views
 {

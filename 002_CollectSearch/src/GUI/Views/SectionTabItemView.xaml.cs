@@ -9,7 +9,7 @@ using System.Linq;
 using Utilities;
 using CollectSearch.GUI.Common;
 using DataLayer;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using CollectSearch.GUI.Dialogs;
 using CollectSearch.GUI.ViewModels;
 using Application = System.Windows.Application;

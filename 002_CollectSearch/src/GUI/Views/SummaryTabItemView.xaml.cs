@@ -8,12 +8,13 @@ namespace CollectSearch.GUI.Views
     using System.Windows.Input;
 
     using CollectSearch.GUI.Common;
-    using CollectSearch.GUI.Common.Messengers;
+    using static CollectSearch.GUI.Common.Messengers;
     using CollectSearch.GUI.LocalResources;
     using CollectSearch.GUI.ViewModels;
 
     using UIControls;
     using Utilities.Global;
+    using ViewBase = CollectSearch.GUI.Common.ViewBase;
 
     /// <summary>
     /// Interaction logic for SummaryTabItemView.xaml

@@ -3,7 +3,6 @@
  * once in the constructor and never written back. Only RecordName and Publishers raise change
  * notifications, which go through the current dispatcher when it is not the main one.
  */
-using CollectSearch.Utilities.Helpers;
 using DataLayer;
 using System;
 using System.ComponentModel;

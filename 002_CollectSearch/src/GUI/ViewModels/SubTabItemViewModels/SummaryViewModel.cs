@@ -5,7 +5,7 @@ using System.Linq;
 using CollectSearch.GUI.Common;
 using MvvmFoundation.Wpf;
 using DataLayer;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 
 namespace CollectSearch.GUI.ViewModels.SubTabItemViewModels
 {

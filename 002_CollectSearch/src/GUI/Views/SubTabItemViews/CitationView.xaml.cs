@@ -11,12 +11,13 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
     using System.Windows;
     using System.Windows.Controls;
     using CollectSearch.GUI.Common;
-    using CollectSearch.GUI.Common.Messengers;
+    using static CollectSearch.GUI.Common.Messengers;
     using DataLayer;
     using Smith.WPF.HtmlEditor;
     using UIControls;
     using Utilities.Global;
     using Global = CollectSearch.GUI.Common.Globals;
+    using ViewBase = CollectSearch.GUI.Common.ViewBase;
 
     /// <summary>
     ///     Code for CitationView.xaml

@@ -6,6 +6,7 @@ using System.Diagnostics;
 using CollectSearch.GUI.Common;
 using DataLayer;
 using Microsoft.Windows.Controls;
+using static CollectSearch.GUI.Common.Messengers;
 namespace CollectSearch.GUI.Views.SubTabItemViews
 {
     /// <summary>

@@ -11,8 +11,6 @@ using System.Drawing;
 
 using CollectSearch.GUI.Common;
 using DataLayer;
-using CollectSearch.GUI.Common.Messengers;
-using CollectSearch.GUI.Utilities;
 using Microsoft.Windows.Controls.Primitives;
 using CollectSearch.GUI.Dialogs;
 using System.Diagnostics;

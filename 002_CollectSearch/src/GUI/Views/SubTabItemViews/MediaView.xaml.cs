@@ -11,7 +11,7 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
     using System.Windows.Controls;
 
     using CollectSearch.GUI.Common;
-    using CollectSearch.GUI.Common.Messengers;
+    using static CollectSearch.GUI.Common.Messengers;
     using CollectSearch.GUI.LocalResources;
 
     using Environment = System.Environment;
@@ -19,6 +19,7 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
     using Path = System.IO.Path;
     using Global = CollectSearch.GUI.Common.Globals;
     using DataLayer;
+    using ViewBase = CollectSearch.GUI.Common.ViewBase;
 
     /// <summary>
     ///     Interaction logic for MediaView.xaml

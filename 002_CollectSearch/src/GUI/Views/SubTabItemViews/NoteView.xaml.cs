@@ -4,7 +4,7 @@ using System.Text;
 using System.Windows.Controls;
 
 using CollectSearch.GUI.Common;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 using DataLayer;
 
 namespace CollectSearch.GUI.Views.SubTabItemViews

@@ -6,7 +6,7 @@ using System.Windows.Navigation;
 using Utilities;
 using DataLayer;
 using CollectSearch.GUI.Common;
-using CollectSearch.GUI.Common.Messengers;
+using static CollectSearch.GUI.Common.Messengers;
 namespace CollectSearch.GUI.Views.SubTabItemViews
 {
     /// <summary>

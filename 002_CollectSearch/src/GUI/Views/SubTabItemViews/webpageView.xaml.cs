@@ -20,6 +20,7 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
     using CollectSearch.GUI.Common;
     using WebBrowser = System.Windows.Controls.WebBrowser;
     using Application = System.Windows.Application;
+    using ViewBase = CollectSearch.GUI.Common.ViewBase;
 
     public partial class WebPageView : ViewBase
     {
@@ -668,6 +669,27 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
 
         private void WebAddNotePadBtn_Click(object sender, RoutedEventArgs e)
         {
+        }
+
+        // Marks the selected text with the workspace's marker colour.
+        private void WebViewMakerBtn_Click(object sender, RoutedEventArgs e)
+        {
+            e.Handled = true;
+            IHTMLDocument2 doc = MyBrowser.Document as IHTMLDocument2;
+            if (doc != null)
+            {
+                doc.execCommand("BackColor", false, "#" + Application.Current.Properties["MarkerColor"]);
+            }
+        }
+
+        private void WebViewEraserBtn_Click(object sender, RoutedEventArgs e)
+        {
+            e.Handled = true;
+            IHTMLDocument2 doc = MyBrowser.Document as IHTMLDocument2;
+            if (doc != null)
+            {
+                doc.execCommand("RemoveFormat", false, null);
+            }
         }
 
         private void WebDeleteBtn_Click(object sender, RoutedEventArgs e)

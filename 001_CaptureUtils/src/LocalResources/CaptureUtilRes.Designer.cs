@@ -1,0 +1,54 @@
+namespace CaptureUtils.LocalResources {
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    internal class CaptureUtilRes {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal CaptureUtilRes() {
+        }
+        
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("CaptureUtils.LocalResources.CaptureUtilRes", typeof(CaptureUtilRes).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+        
+        internal static string ErrorMessage3 {
+            get {
+                return ResourceManager.GetString("ErrorMessage3", resourceCulture);
+            }
+        }
+        
+        internal static string ErrorTitle1 {
+            get {
+                return ResourceManager.GetString("ErrorTitle1", resourceCulture);
+            }
+        }
+        
+        internal static string SelectOneMailMsg {
+            get {
+                return ResourceManager.GetString("SelectOneMailMsg", resourceCulture);
+            }
+        }
+    }
+}

@@ -1,0 +1,60 @@
+namespace CollectSearch.GUI.LocalResources {
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    internal class CreateNoteDialogRes {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal CreateNoteDialogRes() {
+        }
+        
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("CollectSearch.GUI.LocalResources.CreateNoteDialogRes", typeof(CreateNoteDialogRes).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+        
+        internal static string CreateNoteCaption {
+            get {
+                return ResourceManager.GetString("CreateNoteCaption", resourceCulture);
+            }
+        }
+        
+        internal static string NoteNameBlankMsg {
+            get {
+                return ResourceManager.GetString("NoteNameBlankMsg", resourceCulture);
+            }
+        }
+        
+        internal static string NoteNameLimitMsg {
+            get {
+                return ResourceManager.GetString("NoteNameLimitMsg", resourceCulture);
+            }
+        }
+        
+        internal static string NoteNameLimitMsg2 {
+            get {
+                return ResourceManager.GetString("NoteNameLimitMsg2", resourceCulture);
+            }
+        }
+    }
+}
