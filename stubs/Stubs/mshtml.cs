@@ -23,6 +23,7 @@ namespace mshtml
         string charset { get; }
         void write(params object[] psarray);
         void close();
+        bool execCommand(string cmdID, bool showUI, object value);
     }
 
     public interface IHTMLDocument3
@@ -136,6 +137,12 @@ namespace mshtml
         public void close()
         {
             _written.Length = 0;
+        }
+
+        /// <summary>A parsed document has no selection for an editing command to act on.</summary>
+        public bool execCommand(string cmdID, bool showUI, object value)
+        {
+            return false;
         }
     }
 
