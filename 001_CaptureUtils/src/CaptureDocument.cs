@@ -277,7 +277,7 @@ namespace CaptureUtils
 
         protected virtual void SaveDropText()
         {
-         
+            SaveDragDropCiation();
         }
 
         public void SetSaveToProject(Utilities.Global.Global.SaveTypes mySaveType, DataLayer.Project project)
@@ -344,7 +344,8 @@ namespace CaptureUtils
         }
         public void SetSaveToProject(String saveFile)
         {
-            this.SavePath = saveFile;
+            this.SavePath = Path.GetDirectoryName(saveFile) + "\\";
+            this.SaveFile = Path.GetFileName(saveFile);
         }
         public void SetDragDropType(String type)
         {
@@ -707,17 +708,26 @@ namespace CaptureUtils
 
         public override void SaveAppFile()
         {
-            
+            DragdropType = "text";
+            SaveDragDrop();
         }
 
         public override void SaveDragDrop()
         {
-             
+            int startIndex = DropHtmlString.IndexOf("<!DOCTYPE", StringComparison.OrdinalIgnoreCase);
+            mshtml.IHTMLDocument2 doc = new mshtml.HTMLDocumentClass();
+            doc.write(startIndex > 0 ? DropHtmlString.Substring(startIndex) : DropHtmlString);
+            doc.close();
+
+            HtmlProcessor processor = new HtmlProcessor(doc, LocationUrl ?? new Uri(SavePath).AbsoluteUri, LocationName);
+            processor.disableScripting();
+            processor.saveHtmlPage((mshtml.HTMLDocument)doc, SavePath, SaveFile, LocationUrl);
         }
 
         public virtual void SaveWebPageLink()
         {
-           
+            SaveFile = Path.ChangeExtension(SaveFile, ".url");
+            File.WriteAllText(SavePath + SaveFile, "[InternetShortcut]\r\nURL=" + LocationUrl + "\r\n");
         }
     }
 
@@ -735,7 +745,7 @@ namespace CaptureUtils
 
         public override void SaveAppFile()
         {
-            
+            File.Copy(this.SourceFile, this.SavePath + this.SaveFile, true);
         }
 
         public override void SaveDragDrop()

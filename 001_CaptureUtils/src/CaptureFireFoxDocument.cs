@@ -190,7 +190,7 @@ namespace CaptureUtils
                             DropHtmlString = DropHtmlString.Substring(low_startIndex);
                         }
                                                 
-                        if(this != null)
+                        if (LocationUrl == null)
                         {
                             int urlStartindex = DropHtmlString.IndexOf("SourceURL:", StringComparison.OrdinalIgnoreCase) + "SourceURL:".Length;
                             int urlEndindex = DropHtmlString.IndexOf("<html>", StringComparison.OrdinalIgnoreCase);

@@ -1,5 +1,66 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Threading;
+
 namespace CaptureUtils
 {
     public delegate void DownloadProgressHandler(object sender, DownloadEventArgs e);
     public delegate void SaveCompletedHandler(int type);
+
+    /// <summary>
+    /// Downloads a resource of a page into a file. counter counts the finished downloads; it is read and
+    /// changed under mut.
+    /// </summary>
+    public class FileDownloader
+    {
+        public static Mutex mut = new Mutex();
+        public static int counter = 0;
+
+        public event DownloadProgressHandler ProgressChanged;
+
+        /// <summary>Writes the resource at url to savePath; a failed request throws and writes nothing.</summary>
+        public void Download(string url, string savePath)
+        {
+            WebRequest request = WebRequest.Create(url);
+            request.UseDefaultCredentials = true;
+            using (WebResponse response = request.GetResponse())
+            using (Stream input = response.GetResponseStream())
+            using (FileStream output = new FileStream(savePath, FileMode.Create))
+            {
+                byte[] buffer = new byte[8192];
+                long total = response.ContentLength;
+                long done = 0;
+                int read;
+                while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
+                {
+                    output.Write(buffer, 0, read);
+                    done += read;
+                    if (ProgressChanged != null && total > 0)
+                    {
+                        ProgressChanged(this, new DownloadEventArgs((int)(done * 100 / total)));
+                    }
+                }
+            }
+
+            mut.WaitOne();
+            counter++;
+            mut.ReleaseMutex();
+        }
+    }
+
+    public class DownloadEventArgs : EventArgs
+    {
+        private int _percentDone;
+
+        public DownloadEventArgs(int percentDone)
+        {
+            _percentDone = percentDone;
+        }
+
+        public int PercentDone
+        {
+            get { return _percentDone; }
+        }
+    }
 }

@@ -218,12 +218,33 @@ namespace CaptureUtils
 				
 		public void saveHtmlPage(mshtml.HTMLDocument iDoc, String savePath, String saveFile, String htmlUrl)
 		{
+            // The page's resources go to a folder named after the page, which the page then refers to as "./<name>/".
+            string resourceName = Path.GetFileNameWithoutExtension(saveFile);
+            string relativePath = "./" + resourceName + "/";
+            string resourcePath = Path.Combine(savePath, resourceName) + Path.DirectorySeparatorChar;
+            string lastSaved = saveFile;
+            string[] tagAttributes = { "LINK", "href", "IMG", "src", "TD", "background", "P", "background",
+                                       "BODY", "background", "TABLE", "background", "INPUT", "src" };
 
+            updateRelativeLink();
+            Directory.CreateDirectory(resourcePath);
+            for (int i = 0; i < tagAttributes.Length; i += 2)
+            {
+                try
+                {
+                    saveHtmlElem(relativePath, resourcePath, ref lastSaved, tagAttributes[i], tagAttributes[i + 1]);
+                }
+                catch
+                {
+                }
+            }
+            saveStyleSheet(relativePath, resourcePath, lastSaved);
+            saveHTML((IHTMLDocument2)iDoc, savePath, saveFile, htmlUrl, null);
         }
 
 		private void saveEmbeddedDoc(IHTMLDocument2 iDoc, String savePath, String saveFile, String htmlUrl)
 		{
-
+            new HtmlProcessor(iDoc, htmlUrl, locationName).saveHtmlPage((mshtml.HTMLDocument)iDoc, savePath, saveFile, htmlUrl);
         }
 
 		private bool IsVoidUrls(string url)

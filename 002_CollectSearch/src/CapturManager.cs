@@ -188,7 +188,7 @@ namespace CollectSearch
             if (urlStartPos != -1)
             {
                 this.DropLink = sourceUrl.Substring(urlStartPos);
-                if (!DropLink.ToLower().StartsWith("http:"))
+                if (!DropLink.ToLower().StartsWith("http"))
                 {
                     this.DropLink = null;
                     return false;
@@ -246,6 +246,9 @@ namespace CollectSearch
         private CapturManager()
         {
             _myShellAppsMonitor = ShellAppsMonitor.getInstance();
+            _shellMonitorTimer.Interval = TimeSpan.FromMilliseconds(500);
+            _shellMonitorTimer.Tick += new EventHandler(ShellMonitorTimer_Tick);
+            _shellMonitorTimer.Start();
         }
 
         public void Reset()
@@ -1427,7 +1430,10 @@ namespace CollectSearch
             }
             else if (saveMode == Global.SaveMode.SAVE_FOLDER)
             {
-                return SaveExternal(myActiveDoc, mySaveType);
+                if (!SaveExternal(myActiveDoc, mySaveType))
+                {
+                    return false;
+                }
             }
             else
             {

@@ -414,7 +414,7 @@ namespace CollectSearch
            
             if (File.Exists(txtFile))
             {
-                zipFile.AddFile(txtFile);
+                zipFile.UpdateFile(txtFile, zipPath);
             }
         }
     }

@@ -107,7 +107,7 @@ namespace CollectSearch.Utils
                 else if (versionList2[i] > versionList1[i])
                 {
                     string fileName = "CollectSearchSetup_" + versionB +".exe";
-                    string Msidomainname = "http://downloads.example/clientsoftware/";
+                    string Msidomainname = ConfigurationManager.AppSettings.Get("ClientDownloadUrl");
                     this.MsiUrl = Msidomainname + fileName;
                     this.MSIFilePath = MSIFilePath + fileName;
                     return -1;

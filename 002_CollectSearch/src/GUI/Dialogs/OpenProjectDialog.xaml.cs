@@ -87,6 +87,8 @@ namespace CollectSearch.GUI.Dialogs
                 this.btnOK.Content   = OpenProjectDialogRes.btnOK_SaveAs_Content;
                 this.btnCancel.Content = OpenProjectDialogRes.btnCancel_Content;
 
+                tbTabName.Visibility = System.Windows.Visibility.Visible;
+                comBoxTab.Visibility = System.Windows.Visibility.Visible;
                 StkPanlSaveAs.Visibility = System.Windows.Visibility.Visible;
             }
 

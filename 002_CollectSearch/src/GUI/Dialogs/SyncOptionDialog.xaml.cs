@@ -8,9 +8,9 @@ namespace CollectSearch.GUI.Dialogs
     /// </summary>
     public partial class SyncOptionDialog : Window
     {
-        private CollectData.ProjectManager.SyncTypes _syncType;
+        private ProjectManager.SyncTypes _syncType;
 
-        public CollectData.ProjectManager.SyncTypes SyncType
+        public ProjectManager.SyncTypes SyncType
         {
             get { return _syncType; }
             set { this._syncType = value; }
@@ -27,15 +27,15 @@ namespace CollectSearch.GUI.Dialogs
 
             if (radbtnLocalWin.IsChecked == true)
             {
-                SyncType = CollectData.ProjectManager.SyncTypes.LOCAL_WIN;
+                SyncType = ProjectManager.SyncTypes.LOCAL_WIN;
             }
             else if (radbtnWebWin.IsChecked == true)
             {
-                SyncType = CollectData.ProjectManager.SyncTypes.SERVER_WIN;
+                SyncType = ProjectManager.SyncTypes.SERVER_WIN;
             }
             else if (radbtnTimeStamp.IsChecked == true)
             {
-                SyncType = CollectData.ProjectManager.SyncTypes.BOTH_WIN;
+                SyncType = ProjectManager.SyncTypes.BOTH_WIN;
             }
         }
 

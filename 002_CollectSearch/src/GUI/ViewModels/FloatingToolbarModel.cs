@@ -23,6 +23,7 @@ namespace CollectSearch.GUI.ViewModels
         {
             myCapture = CapturManager.CreateCaptureManager();
             MainMessenger.Register<Project>("Nav Mgr load project step 3", EnableFloatingbar);
+            MainMessenger.Register<Project>("Floating Bar Enable", EnableFloatingbar);
             IsProjectOpened = false;
         }
 

@@ -202,6 +202,7 @@ namespace CollectSearch.GUI.ViewModels
                 searchResultData.SearchTypeName = SearchDialogRes.NoResult;
                 SearchResultList.Add(searchResultData);
             }
+            SearchResultList = new List<SearchResultData>(SearchResultList);
 
 
         }

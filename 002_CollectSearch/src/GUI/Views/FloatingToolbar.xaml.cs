@@ -729,6 +729,7 @@ namespace CollectSearch.GUI.Views
                 guide.IsOpen = false;
             }
             menuSaveWebPageImage.Background = this.menuSaveWebLink.Background;
+            ((FloatingToolbarModel)DataContext).SaveWebCommand.Execute(null);
         }
 
         private void menuSaveWebImage_Click(object sender, RoutedEventArgs e)
@@ -1014,6 +1015,7 @@ namespace CollectSearch.GUI.Views
                     guide.IsOpen = false;
                 }
                 menuSaveWebLink.Background = this.menuSaveWebPage.Background;
+                ((FloatingToolbarModel)DataContext).SaveWebLinkCommand.Execute(null);
             }
             catch (Exception ex)
             {
@@ -1035,6 +1037,7 @@ namespace CollectSearch.GUI.Views
                     guide.IsOpen = false;
                 }
                 menuSaveWebVideo.Background = this.menuSaveWebPage.Background;
+                ((FloatingToolbarModel)DataContext).SaveWebVideoLinkCommand.Execute(null);
             }
             catch (Exception ex)
             {
@@ -1246,6 +1249,7 @@ namespace CollectSearch.GUI.Views
                     guide.IsOpen = false;
                 }
                 menuSaveWebPage.Background = this.menuSaveWebLink.Background;
+                ((FloatingToolbarModel)DataContext).SaveWebPageCommand.Execute(null);
             }
             catch (Exception ex)
             {
@@ -1661,7 +1665,7 @@ namespace CollectSearch.GUI.Views
 
         private void WebImageBarBtn_Drop(object sender, DragEventArgs e)
         {
-            return;
+            PictureBarBtn_Drop(sender, e);
         }
 
         private void EmailBarBtn_Drop(object sender, DragEventArgs e)

@@ -49,7 +49,7 @@ namespace CollectSearch.GUI.Views
 				m_notifyIcon.BalloonTipText = MainViewWindowRes.BalloonTipText;
 				m_notifyIcon.BalloonTipTitle = MainViewWindowRes.CollectSearchTitle;
 				m_notifyIcon.Text = MainViewWindowRes.CollectSearchTitle;
-				string startPath = Application.Current.Properties["OBTELIO_START_PATH"] as string;
+				string startPath = Application.Current.Properties["CYBERKEEPER_START_PATH"] as string;
 				m_notifyIcon.Icon = new System.Drawing.Icon(startPath + "\\Resource\\CollectSearch.ico" , new System.Drawing.Size(new System.Drawing.Point(16,16)));
 				m_notifyIcon.Visible = true;
 				m_notifyIcon.DoubleClick += new System.EventHandler(trayIcon_DoubleClick);
@@ -95,6 +95,7 @@ namespace CollectSearch.GUI.Views
 			}
 			Messengers.MainMessenger.Register< DataLayer.Project >( "Nav Mgr load project step 3" , new Action< DataLayer.Project >( EnableCaptureButton ) );
 			System.Windows.Application.Current.Properties[ "MainViewWindow" ] = this;
+			System.Windows.Application.Current.Properties[ "Container" ] = this;
 			EnableCaptureButton( null );
 				
 		}

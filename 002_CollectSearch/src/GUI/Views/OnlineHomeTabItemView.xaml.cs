@@ -449,7 +449,7 @@ namespace CollectSearch.GUI.Views
                         qbPM.downloadProjectUrl = reportFileName;
                     }
 
-                    qbPM.DownloadFileLocation = ((Application.Current.Properties["OBTELIO_ROOT_PATH"] as string) + "\\Projects\\"
+                    qbPM.DownloadFileLocation = ((Application.Current.Properties["CYBERKEEPER_ROOT_PATH"] as string) + "\\Projects\\"
                         + Path.GetFileName(reportFileName));
                     qbPM.ProcessProjectBackground(qbPM.DownloadProject, qbPM.DownloadProjectCompleted, language);
                 }

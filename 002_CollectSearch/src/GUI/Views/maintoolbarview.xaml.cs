@@ -133,7 +133,7 @@ namespace CollectSearch.GUI.Views {
                 };
                 var result = dlg.ShowDialog();
                 if ( result == true && dlg.NewCategory != null ) {
-                    MainMessenger.NotifyColleagues( "Nav Mgr Reload Tag Tree Node Request" );
+                    MainMessenger.NotifyColleagues( "Nav Mgr Reload Category Tree Node Request" );
                 }
             }
             catch ( Exception ex ) {

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using CaptureUtils;
+using LorsaRio.CollectSearch.Utilities;
+using mshtml;
+using Xunit;
+
+namespace CollectSearch.Tests
+{
+    /// <summary>The web capture's saving, against pages a local HTTP listener serves.</summary>
+    public class CaptureTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "cs-capture-" + Guid.NewGuid().ToString("N"));
+        private readonly Dictionary<string, string> _files = new Dictionary<string, string>();
+        private readonly HttpListener _listener = new HttpListener();
+        private readonly string _site;
+
+        public CaptureTests()
+        {
+            Directory.CreateDirectory(_dir);
+            TcpListener freePort = new TcpListener(IPAddress.Loopback, 0);
+            freePort.Start();
+            _site = "http://localhost:" + ((IPEndPoint)freePort.LocalEndpoint).Port + "/";
+            freePort.Stop();
+            _listener.Prefixes.Add(_site);
+            _listener.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        private void Serve()
+        {
+            while (true)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = _listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                string body;
+                context.Response.StatusCode = _files.TryGetValue(context.Request.Url.AbsolutePath, out body) ? 200 : 404;
+                byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }
+        }
+
+        public void Dispose()
+        {
+            _listener.Close();
+            Directory.Delete(_dir, true);
+        }
+
+        [Fact]
+        public void SavedPageKeepsItsImagesAndStyleSheetsInItsOwnFolder()
+        {
+            _files["/img/dot.png"] = "picture";
+            _files["/style.css"] = "body { color: red; }";
+            IHTMLDocument2 page = new HTMLDocumentClass();
+            page.write("<html><head><link rel=\"stylesheet\" href=\"style.css\"></head><body><img src=\"img/dot.png\"></body></html>");
+            page.close();
+
+            new HtmlProcessor(page, _site + "page.html", "Page")
+                .saveHtmlPage((HTMLDocument)page, _dir + Path.DirectorySeparatorChar, "page.htm", _site + "page.html");
+
+            string saved = File.ReadAllText(Path.Combine(_dir, "page.htm"));
+            string[] resources = Directory.GetFiles(Path.Combine(_dir, "page"));
+            Assert.Equal(new[] { "body { color: red; }", "picture" }, resources.Select(File.ReadAllText).OrderBy(text => text));
+            foreach (string resource in resources)
+            {
+                Assert.Contains("\"./page/" + Path.GetFileName(resource) + "\"", saved);
+            }
+            Assert.DoesNotContain(_site, saved);
+        }
+
+        [Fact]
+        public void DownloaderFetchesAFile()
+        {
+            _files["/report.txt"] = "quarterly figures";
+            string target = Path.Combine(_dir, "report.txt");
+
+            new FileDownloader().Download(_site + "report.txt", target);
+
+            Assert.Equal("quarterly figures", File.ReadAllText(target));
+        }
+
+        [Fact]
+        public void PlainTextBecomesHtmlThatShowsItAsTyped()
+        {
+            Assert.Equal("a &lt;b&gt; &amp; c<br>two &nbsp;spaces", new TextHtmlConverter().parsetext("a <b> & c\r\ntwo  spaces", true));
+        }
+    }
+}
