@@ -8,11 +8,19 @@ namespace IntTempFile
     public class TempFile
     {
         /// <summary>
-        /// Returns the path of a temporary copy of the cached file for url, or null when it is not cached.
+        /// Returns the path of a temporary copy of the cached file for url, or null when it is not cached
+        /// (or where there is no browser cache: no wininet).
         /// </summary>
         public string GetNextTempFile(string url)
         {
-            string cacheFile = new CaptureUtils.GetIECacheEntry().GetIECacheEntryFile(url);
+            string cacheFile = null;
+            try
+            {
+                cacheFile = new CaptureUtils.GetIECacheEntry().GetIECacheEntryFile(url);
+            }
+            catch (System.DllNotFoundException)
+            {
+            }
             if (cacheFile == null || !File.Exists(cacheFile))
             {
                 return null;
