@@ -1350,7 +1350,7 @@ namespace CollectSearch.GUI.Views
             Image_2.Source = bi1;
             bi1.EndInit();
 
-            if (System.Threading.Thread.CurrentThread.CurrentCulture.Name == "zh-cn")
+            if (System.Threading.Thread.CurrentThread.CurrentCulture.Name == "zh-CN")
             {
                 this.Width = MINI_WINDOW_WIDTH  / 2;
             }
