@@ -25,6 +25,7 @@ namespace CollectSearch
 
         private void SaveEmailAs(Record record)
         {
+            base.SaveAs(record);
         }
 
         public override void LoadContent(Record myRef)

@@ -34,6 +34,7 @@ namespace CollectSearch
         {
             if (record.RecordType.ToLower() == "picture")
             {
+                base.SaveAs(record);
             }
         }
 

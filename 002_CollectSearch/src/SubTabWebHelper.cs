@@ -71,6 +71,14 @@ namespace CollectSearch
 
         }
 
+        public override void LoadContent(Record myRef)
+        {
+            string filePath = GUI.Common.Globals.GetRecordPath(myRef);
+            if (filePath == null) return;
+            _parentTabItem.MyBrowser.LoadCompleted += MyBrowser_LoadCompleted;
+            _parentTabItem.MyBrowser.Source = new Uri(filePath, UriKind.RelativeOrAbsolute);
+        }
+
         public override void SaveAs(Record record)
         {
             // No saving happens here. Every helper that subscribed in its constructor receives

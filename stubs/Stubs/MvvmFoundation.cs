@@ -1,42 +1,74 @@
 // Stand-in for MvvmFoundation.Wpf (the MVVM helper library): the messenger, command, property observer and observable
-// base the program uses. Registrations are held strongly, so every callback fires until it is unregistered.
+// base the program uses. Colleagues are held weakly, as the library does: a colleague nothing else holds drops out.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq.Expressions;
+using System.Reflection;
 using System.Windows.Input;
 
 namespace MvvmFoundation.Wpf
 {
-    /// <summary>Calls back every colleague registered under a message name.</summary>
+    /// <summary>
+    /// Calls back every colleague registered under a message name. A colleague is held weakly: once nothing else
+    /// holds it, it drops out of the registry.
+    /// </summary>
     public class Messenger
     {
-        private readonly Dictionary<string, List<KeyValuePair<Delegate, Action<object>>>> _registry =
-            new Dictionary<string, List<KeyValuePair<Delegate, Action<object>>>>();
+        private class WeakAction
+        {
+            private readonly WeakReference _target;
+            private readonly MethodInfo _method;
+
+            public WeakAction(Delegate callback)
+            {
+                _target = callback.Target == null ? null : new WeakReference(callback.Target);
+                _method = callback.Method;
+            }
+
+            public bool IsAlive
+            {
+                get { return _target == null || _target.IsAlive; }
+            }
+
+            public bool Is(Delegate callback)
+            {
+                return _method == callback.Method && (_target == null ? callback.Target == null : _target.Target == callback.Target);
+            }
+
+            public void Invoke(object parameter)
+            {
+                object target = _target == null ? null : _target.Target;
+                if (_target != null && target == null)
+                {
+                    return;
+                }
+                _method.Invoke(target, _method.GetParameters().Length == 0 ? null : new object[] { parameter });
+            }
+        }
+
+        private readonly Dictionary<string, List<WeakAction>> _registry = new Dictionary<string, List<WeakAction>>();
 
         public void Register(string message, Action callback)
         {
-            Add(message, callback, parameter => callback());
+            Add(message, callback);
         }
 
         public void Register<T>(string message, Action<T> callback)
         {
-            Add(message, callback, parameter => callback((T)parameter));
+            Add(message, callback);
         }
 
         public void UnRegister<T>(string message, Action<T> callback)
         {
             lock (_registry)
             {
-                List<KeyValuePair<Delegate, Action<object>>> actions;
+                List<WeakAction> actions;
                 if (_registry.TryGetValue(message, out actions))
                 {
-                    actions.RemoveAll(action => action.Key.Equals(callback));
-                    if (actions.Count == 0)
-                    {
-                        _registry.Remove(message);
-                    }
+                    actions.RemoveAll(action => action.Is(callback));
                 }
+                Prune();
             }
         }
 
@@ -44,15 +76,17 @@ namespace MvvmFoundation.Wpf
         {
             lock (_registry)
             {
+                Prune();
                 return _registry.ContainsKey(message);
             }
         }
 
-        /// <summary>The number of message names with a registration.</summary>
+        /// <summary>The number of message names with a live registration.</summary>
         public int RegistryCount()
         {
             lock (_registry)
             {
+                Prune();
                 return _registry.Count;
             }
         }
@@ -64,32 +98,57 @@ namespace MvvmFoundation.Wpf
 
         public void NotifyColleagues(string message, object parameter)
         {
-            List<KeyValuePair<Delegate, Action<object>>> actions;
+            List<WeakAction> actions;
             lock (_registry)
             {
+                Prune();
                 if (!_registry.TryGetValue(message, out actions))
                 {
                     return;
                 }
-                actions = new List<KeyValuePair<Delegate, Action<object>>>(actions);
+                actions = new List<WeakAction>(actions);
             }
-            foreach (KeyValuePair<Delegate, Action<object>> action in actions)
+            foreach (WeakAction action in actions)
             {
-                action.Value(parameter);
+                try
+                {
+                    action.Invoke(parameter);
+                }
+                catch (TargetInvocationException e)
+                {
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                }
             }
         }
 
-        private void Add(string message, Delegate callback, Action<object> action)
+        private void Add(string message, Delegate callback)
         {
             lock (_registry)
             {
-                List<KeyValuePair<Delegate, Action<object>>> actions;
+                List<WeakAction> actions;
                 if (!_registry.TryGetValue(message, out actions))
                 {
-                    actions = new List<KeyValuePair<Delegate, Action<object>>>();
+                    actions = new List<WeakAction>();
                     _registry.Add(message, actions);
                 }
-                actions.Add(new KeyValuePair<Delegate, Action<object>>(callback, action));
+                actions.Add(new WeakAction(callback));
+            }
+        }
+
+        private void Prune()
+        {
+            List<string> empty = new List<string>();
+            foreach (KeyValuePair<string, List<WeakAction>> entry in _registry)
+            {
+                entry.Value.RemoveAll(action => !action.IsAlive);
+                if (entry.Value.Count == 0)
+                {
+                    empty.Add(entry.Key);
+                }
+            }
+            foreach (string message in empty)
+            {
+                _registry.Remove(message);
             }
         }
     }

@@ -108,6 +108,7 @@ namespace CollectSearch.GUI.Managers
 
         public void DeleteRecord2(Record record)
         {
+            DeleteRecord(record);
         }
 
         public void UpdateRecord(Record myRecord)

@@ -809,6 +809,7 @@ namespace CollectSearch.GUI.ViewModels
                         // Globals.SelectTab follows the selected section's Tab and is cleared for
                         // any other position.
                         Globals.SelectTab = ((SectionTabItemViewModel)tabControlContent.Content).MyTab;
+                        ProjectBasedMessenger.NotifyColleagues("Notify Selected TabItem of Tab Control Swtich", Globals.SelectTab);
                     }
                     else
                     {
@@ -820,6 +821,7 @@ namespace CollectSearch.GUI.ViewModels
 
         private void RegisterProjectMessenger()
         {
+            ProjectBasedMessenger.Register<Record>("Nav Mgr Selected Record Changed", this.SwitchSectionTabItem);
         }
 
         private void SwitchHomeTab()

@@ -23,6 +23,7 @@ using System.Web;
 using CollectSearch.GUI.Common;
 using System.Windows.Controls;
 using System.ComponentModel;
+using CollectSearch.GUI.Views.SubTabItemViews;
 
 namespace CollectSearch.GUI.ViewModels
 {
@@ -141,6 +142,38 @@ namespace CollectSearch.GUI.ViewModels
             // This registration comes after _linkRecordList is built, so LoadRecordContent always
             // has a list to search when a link message arrives.
             ProjectBasedMessenger.Register<DataLayer.Record>("Tab item Selected New Link Record", LoadRecordContent);
+            ProjectBasedMessenger.Register<DataLayer.Record>("Request Sub TabItem to load the record", ShowSubView);
+        }
+
+        /// <summary>
+        /// Makes the viewer of the record's kind this tab's sub view, choosing it the way
+        /// NavigatingManager.DisplayRecord chooses the viewer message.
+        /// </summary>
+        private void ShowSubView(DataLayer.Record record)
+        {
+            if (record.Tab.TabID != _myTab.TabID)
+                return;
+            string type = record.RecordType.ToLower();
+            string[] webDocuments = { ".htm", ".html", ".pdf", ".txt", ".doc", ".docx", ".xls", ".xlsx", ".ppt", ".pptx" };
+            Type viewType = null;
+            if (type == "note")
+                viewType = typeof(NoteView);
+            else if (type == "weblink" || type == "hyperlink")
+                viewType = typeof(LinkPageView);
+            else if (type == "webvideo" || type == "web video")
+                viewType = typeof(WebVideoView);
+            else if (type == "document" && !webDocuments.Contains(record.FileExtension))
+                viewType = typeof(FilePageView);
+            else if (type == "webimage" || type == "webpage" || type == "web page" || type == "email" || type == "document")
+                viewType = typeof(WebPageView);
+            else if (type == "picture" || type == "web image")
+                viewType = typeof(PictureView);
+            else if (type == "media")
+                viewType = typeof(MediaView);
+            else if (type == "citation")
+                viewType = typeof(CitationView);
+            if (viewType != null)
+                CurrentSubView = Views.StaticViewHolder.GetSubView(viewType);
         }
 
         /// <summary>

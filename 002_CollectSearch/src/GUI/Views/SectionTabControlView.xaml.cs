@@ -30,6 +30,8 @@ namespace CollectSearch.GUI.Views
         public SectionTabControlView()
         {
             InitializeComponent();
+            myVm = new SectionTabControlViewModel();
+            this.DataContext = myVm;
             MainMessenger.Register<Project>("Nav Mgr load project step 3", HandleLoadProjectStep3);
             if (!MainMessenger.HasRegister("Add New Tab"))
             {
@@ -438,7 +440,8 @@ namespace CollectSearch.GUI.Views
 
         private void MenuItemClose_Click(object sender, RoutedEventArgs e)
         {
-
+            e.Handled = true;
+            myVm.CloseTabCommand.Execute(null);
         }
 
         private void TabItem_PreviewMouseMove(object sender, MouseEventArgs e)

@@ -68,6 +68,7 @@ namespace CollectSearch.GUI.Views
             SectionTabItemViewModel curViewModel = e.NewValue as SectionTabItemViewModel;
             if (curViewModel != null)
             {
+                MyTab = curViewModel.MyTab;
                 curViewModel.ReloadRecordList(curViewModel.MyTab.TabID);
             }
 

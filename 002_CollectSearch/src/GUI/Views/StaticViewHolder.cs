@@ -41,6 +41,24 @@ namespace CollectSearch.GUI.Views
         public static Microsoft.Windows.Controls.DataGrid FileDataGrid = null;
         private static System.Windows.Controls.Grid FileGrid = null;
 
+        /* THIS IS FOR SUB TAB ITEM VIEWS: one of each kind while a project messenger lives */
+        private static System.Collections.Generic.Dictionary<Type, UserControl> subViews = new System.Collections.Generic.Dictionary<Type, UserControl>();
+        private static MvvmFoundation.Wpf.Messenger subViewMessenger = null;
+
+        public static UserControl GetSubView(Type viewType)
+        {
+            if (subViewMessenger != Messengers.ProjectBasedMessenger)
+            {
+                subViews.Clear();
+                subViewMessenger = Messengers.ProjectBasedMessenger;
+            }
+            if (!subViews.ContainsKey(viewType))
+            {
+                subViews[viewType] = (UserControl)Activator.CreateInstance(viewType);
+            }
+            return subViews[viewType];
+        }
+
         public static HtmlEditor GetWebPageEditor()
         {
             if (webPageEditor != null)

@@ -38,6 +38,8 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
         {
             InitializeComponent();
             myMediaPlayer = StaticViewHolder.GetMediaViewer(mediaGrid);
+            myMediaPlayer.MediaOpened += myMediaPlayer_MediaOpened;
+            myMediaPlayer.MediaEnded += myMediaPlayer_MediaEnded;
             if (!ProjectBasedMessenger.HasRegister("Tab item Selected New Media Record"))
             {
                 ProjectBasedMessenger.Register<DataLayer.Record>("Tab item Selected New Media Record",

@@ -323,7 +323,7 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
         {
             myWebViewerToolbar.Visibility = Visibility.Visible;
 
-            if (webPageEditor == null && string.IsNullOrEmpty(webPageEditor.ContentHtml))
+            if (webPageEditor == null || string.IsNullOrEmpty(webPageEditor.ContentHtml))
             {
                 this.SwitchToWebView();
                 return;
