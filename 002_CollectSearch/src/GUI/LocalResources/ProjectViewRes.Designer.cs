@@ -93,7 +93,7 @@ namespace CollectSearch.GUI.LocalResources {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Clear.
+        ///   Looks up a localized string similar to From File.
         /// </summary>
         public static string btnPasteThumbnail_Content {
             get {

@@ -25,6 +25,19 @@ namespace CollectSearch.GUI.Views
             : base()
         {
             InitializeComponent();
+
+            tbProjectName.Text = LocalResources.ProjectViewRes.tbProjectName_Text;
+            tbProjectDate.Text = LocalResources.ProjectViewRes.tbProjectDate_Text;
+            tbProjectCategory.Text = LocalResources.ProjectViewRes.tbProjectCategory_Text;
+            tbProjectTags.Text = LocalResources.ProjectViewRes.tbProjectTags_Text;
+            tbThumbnail.Text = LocalResources.ProjectViewRes.tbThumbnail_Text;
+            tbDescription.Text = LocalResources.ProjectViewRes.tbDescription_Text;
+            btnPasteThumbnail.Content = LocalResources.ProjectViewRes.btnPasteThumbnail_Content;
+            btnSelectThumbnail.Content = LocalResources.ProjectViewRes.btnSelectThumbnail_Content;
+            btnDeleteProjectInfo.Content = LocalResources.ProjectViewRes.btnDeleteProjectInfo_Content;
+            btnUpSyncProject.Content = LocalResources.ProjectViewRes.btnUpSyncProject_Content;
+            btnLogIn.Content = LocalResources.ProjectViewRes.btnLogIn_Content;
+            btnUploadProject.Content = LocalResources.ProjectViewRes.btnUploadProject_Content;
             
             var viewModel = new ProjectTabViewModel();
             this.DataContext = viewModel;
