@@ -25,6 +25,9 @@ namespace CollectSearch.GUI.Dialogs
 
             TagListDataGrid.Columns[0].Header = CollectSearch.GUI.LocalResources.TagDialogRes.TagListDataGrid_Columns_0_Header;
             TagListDataGrid.Columns[1].Header = CollectSearch.GUI.LocalResources.TagDialogRes.TagListDataGrid_Columns_1_Header;
+            btnCreate.Content = CollectSearch.GUI.LocalResources.TagDialogRes.btnCreate_Content;
+            btnClose.Content = CollectSearch.GUI.LocalResources.TagDialogRes.btnClose_Content;
+            this.Title = CollectSearch.GUI.LocalResources.TagDialogRes.TagChangeWindow_Title;
         }
 
         public ChangeTagDialog(Project project)
@@ -37,6 +40,9 @@ namespace CollectSearch.GUI.Dialogs
 
             TagListDataGrid.Columns[0].Header = CollectSearch.GUI.LocalResources.TagDialogRes.TagListDataGrid_Columns_0_Header;
             TagListDataGrid.Columns[1].Header = CollectSearch.GUI.LocalResources.TagDialogRes.TagListDataGrid_Columns_1_Header;
+            btnCreate.Content = CollectSearch.GUI.LocalResources.TagDialogRes.btnCreate_Content;
+            btnClose.Content = CollectSearch.GUI.LocalResources.TagDialogRes.btnClose_Content;
+            this.Title = CollectSearch.GUI.LocalResources.TagDialogRes.TagChangeWindow_Title;
         }
 
         public ChangeTagDialog(Record record)
@@ -49,6 +55,9 @@ namespace CollectSearch.GUI.Dialogs
 
             TagListDataGrid.Columns[0].Header = CollectSearch.GUI.LocalResources.TagDialogRes.TagListDataGrid_Columns_0_Header;
             TagListDataGrid.Columns[1].Header = CollectSearch.GUI.LocalResources.TagDialogRes.TagListDataGrid_Columns_1_Header;
+            btnCreate.Content = CollectSearch.GUI.LocalResources.TagDialogRes.btnCreate_Content;
+            btnClose.Content = CollectSearch.GUI.LocalResources.TagDialogRes.btnClose_Content;
+            this.Title = CollectSearch.GUI.LocalResources.TagDialogRes.TagChangeWindow_Title;
         }
 
         private void btnOK_Click(object sender, RoutedEventArgs e)

@@ -34,6 +34,8 @@ namespace CollectSearch.GUI.Dialogs
         public CreateTagDialog()
         {
             this.InitializeComponent();
+            this.tbTagName.Text = LocalResources.TagDialogRes.tbTagName_Text;
+            this.Title = LocalResources.TagDialogRes.TagCreateWindow_Title;
 
             this.txtBoxTagName.Focus();
         }
