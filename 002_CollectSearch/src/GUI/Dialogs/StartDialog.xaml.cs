@@ -19,6 +19,9 @@ namespace CollectSearch.GUI.Dialogs
         {
             InitializeComponent();
 
+            tbkTitle1.Text = LocalResources.MainToolbarViewRes.tbTitle1_Text;
+            tbkTitle2.Text = LocalResources.MainToolbarViewRes.tbTitle2_Text;
+            tbkTitle3.Text = LocalResources.MainToolbarViewRes.tbTitle3_Text;
             RunLetStart.Text = LocalResources.StartDialogRes.RunLetStart_Text;
             RunFirstProject.Text = LocalResources.StartDialogRes.RunFirstProject_Text;
             RunSignUp.Text = LocalResources.StartDialogRes.RunSignUp_Text;

@@ -13,6 +13,9 @@ namespace CollectSearch.GUI.Views
         {
             this.InitializeComponent();
 
+            tbTitle1.Text = MainToolbarViewRes.tbTitle1_Text;
+            tbTitle2.Text = MainToolbarViewRes.tbTitle2_Text;
+            tbTitle3.Text = MainToolbarViewRes.tbTitle3_Text;
             tbWait.Text = UserLoginRes.WaitMsg;
         }
 
