@@ -18,6 +18,7 @@ namespace CollectSearch.GUI.Dialogs
         public CreateCategoryDialog()
         {
             InitializeComponent();
+            this.Title = LocalResources.CreateCategoryDialogRes.CategoryNameMsgCaption;
             txtBoxCategoryName.Focus();
         }
 

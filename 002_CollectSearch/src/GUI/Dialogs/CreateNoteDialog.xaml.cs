@@ -12,6 +12,7 @@ namespace CollectSearch.GUI.Dialogs
         public CreateNoteDialog()
         {
             InitializeComponent();
+            this.Title = LocalResources.CreateNoteDialogRes.CreateNoteCaption;
             txtBoxNoteName.Focus();
         }
 

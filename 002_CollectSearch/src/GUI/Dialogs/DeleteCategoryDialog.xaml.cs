@@ -20,6 +20,7 @@ namespace CollectSearch.GUI.Dialogs
         public DeleteCategoryDialog()
         {
             InitializeComponent();
+            this.Title = LocalResources.CreateCategoryDialogRes.DeleteCategoryCaption;
             comBoxCategory.DataContext = 
                 DataRepository.GetDatabasesContext().Categories.OrderBy(x => x.CategoryName).ToList();
             comBoxCategory.Focus();
@@ -28,6 +29,7 @@ namespace CollectSearch.GUI.Dialogs
         public DeleteCategoryDialog(Category category)
         {
             InitializeComponent();
+            this.Title = LocalResources.CreateCategoryDialogRes.DeleteCategoryCaption;
             comBoxCategory.DataContext = 
                 DataRepository.GetDatabasesContext().Categories.OrderBy(x => x.CategoryName).ToList();
             comBoxCategory.Focus();

@@ -18,6 +18,7 @@ namespace CollectSearch.GUI.Dialogs
         public DeleteTagDialog()
         {
             InitializeComponent();                      
+            this.Title = TagDialogRes.DeleteTagWindow_Title;
             comBoxTag.DataContext = DataRepository.GetDatabasesContext().Tags.OrderBy(x => x.TagName).ToList<Tag>();
             comBoxTag.Focus();
         }
@@ -25,6 +26,7 @@ namespace CollectSearch.GUI.Dialogs
         public DeleteTagDialog(Tag tag)
         {
             InitializeComponent();
+            this.Title = TagDialogRes.DeleteTagWindow_Title;
             comBoxTag.DataContext = DataRepository.GetDatabasesContext().Tags.OrderBy(x => x.TagName).ToList<Tag>();
             comBoxTag.Focus();
             comBoxTag.SelectedItem = DataRepository.GetDatabasesContext().Tags.FirstOrDefault(x => x.TagID == tag.TagID);

@@ -12,6 +12,7 @@ namespace CollectSearch.GUI.Dialogs
         public ProjectNameDialog()
         {
             InitializeComponent();
+            this.Title = CreateProjectDialogRes.ProjectInfoCaption;
             this.txtBoxCollectionName.Focus();
         }
 

@@ -31,6 +31,7 @@ namespace CollectSearch.GUI.Dialogs
         public StoreFolderDialog()
         {
             InitializeComponent();
+            this.Title = StoreFolderDialogRes.MoveCaption;
             var database = DataRepository.GetDatabasesContext();
             string value = database.Workspaces.FirstOrDefault(x => x.WorkspaceName.ToLower().Trim() == "default").Location;
             txtBoxLocation.Text = value;
@@ -40,6 +41,7 @@ namespace CollectSearch.GUI.Dialogs
         public StoreFolderDialog(string oldFilename)
         {
             InitializeComponent();
+            this.Title = StoreFolderDialogRes.MoveCaption;
             var database = DataRepository.GetDatabasesContext();
             string value = database.Workspaces.FirstOrDefault(x => x.WorkspaceName.ToLower().Trim() == "default").Location;
             txtBoxLocation.Text = value;

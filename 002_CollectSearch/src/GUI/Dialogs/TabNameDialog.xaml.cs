@@ -12,6 +12,7 @@ namespace CollectSearch.GUI.Dialogs
         public TabNameDialog()
         {
             InitializeComponent();
+            this.Title = LocalResources.TabNameDialogRes.TabNameWindow_Title;
 
             txtBoxTabName.Focus();
         }
@@ -19,6 +20,7 @@ namespace CollectSearch.GUI.Dialogs
         public TabNameDialog(string tabName)
         {
             InitializeComponent();
+            this.Title = LocalResources.TabNameDialogRes.TabNameWindow_Title;
 
             txtBoxTabName.Text = tabName;
             txtBoxTabName.Focus();
