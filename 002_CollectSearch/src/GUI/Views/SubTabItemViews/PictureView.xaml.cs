@@ -70,6 +70,13 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
         public PictureView()
         {
             InitializeComponent();
+            PicViewRotateLeftBtn.ToolTip = PictureViewRes.PicViewRotateLeftBtn_ToolTip;
+            PicViewRotateRighttBtn.ToolTip = PictureViewRes.PicViewRotateRighttBtn_ToolTip;
+            PicViewAddTxtBtn.ToolTip = PictureViewRes.PicViewAddTxtBtn_ToolTip;
+            PicDrawBtn.ToolTip = PictureViewRes.PicDrawBtn_ToolTip;
+            PicViewEraserBtn.ToolTip = PictureViewRes.PicViewEraserBtn_ToolTip;
+            PicSaveBtn.ToolTip = PictureViewRes.PicSaveBtn_ToolTip;
+            tbkSaveBtn.Text = PictureViewRes.tbkSaveBtn_Text;
             myImageViewer = StaticViewHolder.GetImageViewer(inkCanvas1);
             inkCanvas1.EditingMode = InkCanvasEditingMode.None;
             if (ProjectBasedMessenger.HasRegister("Tab item Selected New Picture Record") == false)

@@ -57,6 +57,8 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
         public WebPageView()
         {
             InitializeComponent();
+            WebViewMakerBtn.ToolTip = LocalResources.WebPageViewRes.WebViewMakerBtn_ToolTip;
+            WebViewEraserBtn.ToolTip = LocalResources.WebPageViewRes.WebViewEraserBtn_ToolTip;
             // Insert code required on object creation below this point.
             MyBrowser = StaticViewHolder.GetWebBrowser(webGrid);
             MyWebSubTabHelpe = new SubTabWebHelper(this);
