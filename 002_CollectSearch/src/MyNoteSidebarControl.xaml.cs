@@ -9,6 +9,8 @@ namespace CollectSearch
         public MyNoteSidebarControl()
         {
             InitializeComponent();
+            myNoteExpandButton.Content = GUI.LocalResources.LinkViewRes.NoteExpander_Header;
+            btnAddNote.Content = GUI.LocalResources.ProjectViewRes.btnAddNote_Content;
         }
 
         void myNoteExpandButton_Click(object sender, RoutedEventArgs e)

@@ -31,11 +31,13 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
         public LinkPageView()
         {
             InitializeComponent();
+            RecordListDataGrid.Columns[1].Header = LocalResources.SectionTabItemViewRes.RecordTitleColumnHeader;
         }
 
         public LinkPageView(int tabId)
         {
             InitializeComponent();
+            RecordListDataGrid.Columns[1].Header = LocalResources.SectionTabItemViewRes.RecordTitleColumnHeader;
         }
 
         private void Image_MouseEnter(object sender, MouseEventArgs e)
