@@ -117,7 +117,7 @@ namespace CollectSearch.GUI.ViewModels
                     
                     // Positions 0 and 1 are the home and summary tabs, which are not section tabs,
                     // so the project view is told to switch to its project view.
-                    if (_selectedTabIndex == 0 || _selectedTabIndex == 1)
+                    if ((_selectedTabIndex == 0 || _selectedTabIndex == 1) && Globals.OpenProject != null)
                     {                       
                         MainMessenger.NotifyColleagues("ProjectView Control Switch to ProjectView");
                     }
