@@ -1,10 +1,13 @@
 // Stand-in for the Wpf.SplitButton library (assembly Wpf.SplitButton), which no package registry serves.
 // A button whose menu items drop down as a real ContextMenu (from its right edge, where the split button's arrow is,
-// or by right-click); only the members the program uses.
+// or by right-click); it draws flat over its container (its own Background, a highlight under the mouse); only the
+// members the program uses.
 using System.Collections.ObjectModel;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace Wpf.Controls
 {
@@ -17,6 +20,21 @@ namespace Wpf.Controls
             ContextMenu menu = new ContextMenu();
             menu.ItemsSource = _items;
             ContextMenu = menu;
+
+            ControlTemplate flat = new ControlTemplate(typeof(SplitButton));
+            FrameworkElementFactory face = new FrameworkElementFactory(typeof(Border), "Face");
+            face.SetValue(Border.BackgroundProperty, new TemplateBindingExtension(BackgroundProperty));
+            face.SetValue(Border.PaddingProperty, new TemplateBindingExtension(PaddingProperty));
+            FrameworkElementFactory content = new FrameworkElementFactory(typeof(ContentPresenter));
+            content.SetValue(HorizontalAlignmentProperty, HorizontalAlignment.Center);
+            content.SetValue(VerticalAlignmentProperty, VerticalAlignment.Center);
+            face.AppendChild(content);
+            flat.VisualTree = face;
+            Trigger hover = new Trigger { Property = IsMouseOverProperty, Value = true };
+            hover.Setters.Add(new Setter(Border.BackgroundProperty, Brushes.LightSkyBlue, "Face"));
+            flat.Triggers.Add(hover);
+            Template = flat;
+            Background = Brushes.Transparent;
         }
 
         protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
