@@ -109,6 +109,10 @@ namespace CollectSearch.GUI.Views {
             this.myFileMenuItemBtn.Foreground = Brushes.White;            
         }
 
+        private void editMenuItem_Click( object sender, RoutedEventArgs e ) {
+            new MenuManager().Menu_Click( sender, e );
+        }
+
         #region File Menu
 
         private void menuNewProject_Click( object sender, RoutedEventArgs e ) {
