@@ -54,6 +54,8 @@ namespace CollectSearch.GUI.ViewModels
             // once unless the ID matches this tab.
             ProjectBasedMessenger.Register<int>("Tab item Reload Record List", ReloadRecordList);
             ProjectBasedMessenger.Register<int>("Tab item Refresh Link List", ReloadLinkList);
+            ProjectBasedMessenger.Register<int>("Request Sub TabItem to load previous record", SelectPreviousRecord);
+            ProjectBasedMessenger.Register<int>("Request Sub TabItem to load next record", SelectNextRecord);
 
             // Header, tooltip and button texts are copied once from the localized resources into
             // bindable properties, so views bind to these properties instead of to the resources.
@@ -474,6 +476,30 @@ namespace CollectSearch.GUI.ViewModels
                 CurrentRecord = record;
 
             }
+        }
+
+        /// <summary>
+        /// The media viewer's previous / next buttons: the record before or after the current one
+        /// in this tab's grid becomes CurrentRecord.
+        /// </summary>
+        private void SelectPreviousRecord(int tabId)
+        {
+            if (_myTab.TabID != tabId)
+                return;
+
+            int index = DatagridRecordList.IndexOf(CurrentRecord);
+            if (index > 0)
+                CurrentRecord = DatagridRecordList[index - 1];
+        }
+
+        private void SelectNextRecord(int tabId)
+        {
+            if (_myTab.TabID != tabId)
+                return;
+
+            int index = DatagridRecordList.IndexOf(CurrentRecord);
+            if (index < DatagridRecordList.Count - 1)
+                CurrentRecord = DatagridRecordList[index + 1];
         }
 
         /// <summary>

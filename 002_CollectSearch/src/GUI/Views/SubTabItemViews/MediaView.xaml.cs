@@ -53,6 +53,7 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
             if (newRecord.RecordType.ToLower() !=
                 StringEnum.stringValueOf(DocumentType.MEDIA).ToLower())
                 return;
+            MyTabId = newRecord.Tab.TabID;
             if (MySubTabHelpe == null)
                 MySubTabHelpe = new SubTabMediaHelper(this);
             MySubTabHelpe.LoadContent(newRecord);
