@@ -1,6 +1,7 @@
 using CollectSearch.GUI.ViewModels;
 using DataLayer;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -53,7 +54,8 @@ namespace CollectSearch.GUI.Dialogs
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            this.Close();
+            TagList = ((ChangeTagDialogModel)this.DataContext).AddedTagList.Select(x => x.MyTag).ToList();
+            this.DialogResult = true;
         }
     }
 }
