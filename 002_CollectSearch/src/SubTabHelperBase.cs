@@ -33,8 +33,10 @@ namespace CollectSearch
                 case "Document":
                     return new SubTabDocumentHelper(null);
                 case "Text":
+                case "Citation":
                     return new SubTabTextHelper(null);
                 case "Link":
+                case "HyperLink":
                     return new SubTabLinkHelper(null);
                 case "Email":
                     return new SubTabEmailHelper(null);
@@ -70,7 +72,7 @@ namespace CollectSearch
                 {
                     try
                     {
-                        System.IO.File.Copy(recordPath, sfd.FileName);
+                        System.IO.File.Copy(recordPath, sfd.FileName, true);
                     }
                     catch (Exception ex1)
                     {
