@@ -554,14 +554,13 @@ namespace CollectSearch
                 }
                 return;
             }
-            string url = GetCollectionUrl(_project.ProjectWebSiteId.Value);
             _zipFile = Globals.RootPath + @"\temp\" + _project.ProjectFolder + ".zip";
             _serverWins = SyncType == SyncTypes.SERVER_WIN;
             if (SyncType == SyncTypes.BOTH_WIN)
             {
                 using (WebClient client = new WebClient())
                 {
-                    DateTime serverTime = DateTime.Parse(client.DownloadString(url + "/info").Trim(), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal);
+                    DateTime serverTime = DateTime.Parse(client.DownloadString(GetCollectionUrl(_project.ProjectWebSiteId.Value) + "/info").Trim(), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal);
                     DateTime? localTime = new DateTime?[] { _project.LastModifyTime }
                         .Concat(_project.Tabs.Select(x => x.LastModifyTime))
                         .Concat(_project.Tabs.SelectMany(x => x.Records).Select(x => x.LastModifyTime)).Max();
@@ -573,7 +572,7 @@ namespace CollectSearch
                 Directory.CreateDirectory(Path.GetDirectoryName(_zipFile));
                 using (WebClient client = new WebClient())
                 {
-                    client.DownloadFile(url, _zipFile);
+                    client.DownloadFile(GetCollectionUrl(_project.ProjectWebSiteId.Value), _zipFile);
                 }
                 Unpack(_zipFile);
             }
