@@ -389,7 +389,7 @@ namespace CollectSearch.GUI.Views
                 IsolatedStorageFile foruser = IsolatedStorageFile.GetUserStoreForAssembly();
 
                 using (IsolatedStorageFileStream rawStream = new IsolatedStorageFileStream
-                    ("UserSessionId-" + currentUserName, System.IO.FileMode.Open, foruser))
+                    ("UserSessionId-" + Thread.CurrentPrincipal.Identity.Name, System.IO.FileMode.Open, foruser))
                 using (StreamReader reader = new StreamReader(rawStream))
                 {
 
