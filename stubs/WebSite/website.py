@@ -120,12 +120,12 @@ class Site(BaseHTTPRequestHandler):
                              headers=[('Set-Cookie', 'user=; Path=/; Max-Age=0')])
         if len(parts) == 2 and low[0] == 'user':
             return self.page(parts[1], self.collections_list(parts[1]))
-        if len(parts) == 5 and low[0] == 'collect':
-            c = load_index().get(parts[4])
+        if len(parts) in (4, 5) and low[0] == 'collect':
+            c = load_index().get(parts[-1])
             if c is None:
                 return self.page('Not found', '', 404)
             return self.page(c['name'], '<p>%s, by %s, uploaded %s</p><a href="/download/%s">Download</a> <a href="/edit/%s">Edit</a>'
-                             % (html.escape(c['category']), html.escape(c['user']), c['modified'], parts[4], parts[4]))
+                             % (html.escape(c['category']), html.escape(c['user']), c['modified'], parts[-1], parts[-1]))
         if len(parts) == 2 and low[0] == 'download':
             return self.page('Download', '<input type="hidden" id="downloadCollectionFile" value="/files/collection_%s.zip" />'
                              % html.escape(parts[1]))
