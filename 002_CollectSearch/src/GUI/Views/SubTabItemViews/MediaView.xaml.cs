@@ -37,6 +37,8 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
         public MediaView()
         {
             InitializeComponent();
+            MediaPreviousBtn.ToolTip = MediaViewRes.MediaPreviousBtn_ToolTip;
+            MediaNextBtn.ToolTip = MediaViewRes.MediaNextBtn_ToolTip;
             myMediaPlayer = StaticViewHolder.GetMediaViewer(mediaGrid);
             myMediaPlayer.MediaOpened += myMediaPlayer_MediaOpened;
             myMediaPlayer.MediaEnded += myMediaPlayer_MediaEnded;
