@@ -292,6 +292,11 @@ namespace CollectSearch.GUI.Views
         private void RecordListDataGrid_MouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
             SectionTabItemViewModel tabItemViewModel = this.DataContext as SectionTabItemViewModel;
+            ListViewItem clickedRow = FindVisualParent<ListViewItem>(e.OriginalSource as UIElement);
+            if (clickedRow != null)
+            {
+                clickedRow.IsSelected = true;
+            }
 
             if (tabItemViewModel != null)
             {
