@@ -125,7 +125,7 @@ namespace CollectSearch.GUI.Dialogs
             // Retrieve the main view model
             OpenProjectDialogModel vm = this.DataContext as OpenProjectDialogModel;
 
-            if (vm == null)
+            if (vm == null || DialogType != OpenPageType.OPEN_PROJECT)
                 return;
 
             Mouse.OverrideCursor = Cursors.Wait;

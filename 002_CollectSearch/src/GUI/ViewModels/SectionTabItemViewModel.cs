@@ -1242,9 +1242,9 @@ namespace CollectSearch.GUI.ViewModels
 
         /// <summary>
         /// Shows the project dialog in move mode and waits for it to close. The destination tab ID
-        /// is then read from the dialog's OpenProjectDialogModel, and the record is moved through a
-        /// new RecordManager. The source tab ID is read before the move, so the final reload
-        /// refreshes the tab the record left.
+        /// is then read from the dialog's OpenProjectDialogModel, and if the dialog returned OK with a
+        /// section, the record is moved through a new RecordManager. The source tab ID is read
+        /// before the move, so the final reload refreshes the tab the record left.
         /// </summary>
         private void MoveCollection(object param)
         {
@@ -1260,6 +1260,11 @@ namespace CollectSearch.GUI.ViewModels
 
                 int tabId = record.Tab.TabID;
                 int destinTabId = (openProjectDlg.DataContext as OpenProjectDialogModel).CurrentRecordTabID;
+                if (openProjectDlg.DialogResult != true || destinTabId == 0)
+                {
+                    Mouse.OverrideCursor = null;
+                    return;
+                }
                 RecordManager recordManager = new RecordManager();
                 recordManager.MoveRecordProject(record, destinTabId);
 
