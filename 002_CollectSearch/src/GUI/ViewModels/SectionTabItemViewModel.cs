@@ -940,15 +940,14 @@ namespace CollectSearch.GUI.ViewModels
 
         /// <summary>
         /// To valiate the Record order is secure to do a move up/down/drag and drop
-        /// if any of <c>DataLayer.Record.DisplayIndex</c>  does not contain a value or contains 
-        /// the same value as the previous one, reorder all the <c>DataLayer.Record.DisplayIndex</c>.
+        /// if any of <c>DataLayer.Record.DisplayIndex</c>  does not contain a value or differs
+        /// from its list position, reorder all the <c>DataLayer.Record.DisplayIndex</c>.
         /// </summary>
         public void ValidateRecordListOrder()
         {
-            // If any DisplayIndex is null, every row is renumbered to its list position, 0 to
-            // Count - 1. Otherwise rows are renumbered only when some index is not greater than
-            // the one before it: 0, 3, 3 becomes 0, 1, 2, while 0, 5, 9 stays as it is. An empty
-            // list is never changed.
+            // If any DisplayIndex is null or differs from its list position, every row is
+            // renumbered to its list position, 0 to Count - 1: 0, 3, 3 becomes 0, 1, 2, and so
+            // does 0, 5, 9. An empty list is never changed.
             if (DatagridRecordList.Any(x => x.DisplayIndex == null))
             {
                 for (int index = DatagridRecordList.Count - 1; index >= 0; index--)
@@ -959,9 +958,9 @@ namespace CollectSearch.GUI.ViewModels
             else
             {
                 bool needUpdate = false;
-                for (int index = 0; index < DatagridRecordList.Count - 1; index++)
+                for (int index = 0; index < DatagridRecordList.Count; index++)
                 {
-                    if (DatagridRecordList[index].DisplayIndex >= DatagridRecordList[index + 1].DisplayIndex)
+                    if (DatagridRecordList[index].DisplayIndex != index)
                     {
                         needUpdate = true;
                         break;
