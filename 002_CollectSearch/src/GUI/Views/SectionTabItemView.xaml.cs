@@ -461,6 +461,10 @@ namespace CollectSearch.GUI.Views
 
         private void RecordListDataGrid_CellEditEnding(object sender, Microsoft.Windows.Controls.DataGridCellEditEndingEventArgs e)
         {
+            if (e.EditAction == DataGridEditAction.Commit && e.EditingElement is TextBox)
+            {
+                ((TextBox)e.EditingElement).GetBindingExpression(TextBox.TextProperty).UpdateSource();
+            }
             Globals.ReCreateSummary = true;
             Globals.SaveToDabase();
 
