@@ -34,10 +34,6 @@ namespace CollectSearch.GUI.Views
 
             EmailRecordViewModel viewModel = new EmailRecordViewModel();
             this.DataContext = viewModel;
-        }
-
-        private void ViewBase_Loaded(object sender, RoutedEventArgs e)
-        {
             MainMessenger.Register<Project>("Nav Mgr load project step 4", RegisterMsg);
         }
 

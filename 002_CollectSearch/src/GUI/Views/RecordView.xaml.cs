@@ -37,6 +37,7 @@ namespace CollectSearch.GUI.Views {
             this.InitializeComponent();
             RecordViewModel element = new RecordViewModel();
             this.DataContext = element;
+            MainMessenger.Register<Project>("Nav Mgr load project step 4", this.RegisterMsg);
         }
 
         void OpenLinkPageBtn_Click(object sender, RoutedEventArgs e) {
@@ -276,10 +277,6 @@ namespace CollectSearch.GUI.Views {
                 thumnnail = folder + "Note\\" + myRefInfo.FileName + "_smallnals.png";
             }
             return thumnnail;
-        }
-
-        private void ViewBase_Loaded(object sender, RoutedEventArgs e) {
-            MainMessenger.Register<Project>("Nav Mgr load project step 4", this.RegisterMsg);
         }
 
         private void RegisterMsg(Project project) {
