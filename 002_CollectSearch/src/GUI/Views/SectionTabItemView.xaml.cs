@@ -83,6 +83,10 @@ namespace CollectSearch.GUI.Views
         private void OpenRecordNote()
         {
             SectionTabItemViewModel tabItemViewModel = this.DataContext as SectionTabItemViewModel;
+            if (tabItemViewModel == null)
+            {
+                return;
+            }
             tabItemViewModel.IsNotePadOpen = false;
             NoteContent.Focus();
 
@@ -110,6 +114,10 @@ namespace CollectSearch.GUI.Views
 
         private void AddTabNote()
         {
+            if (!(this.DataContext is SectionTabItemViewModel))
+            {
+                return;
+            }
             CreateNoteDialog noteDlg = new CreateNoteDialog();
             if (noteDlg.ShowDialog() == true
                 && !string.IsNullOrEmpty(noteDlg.NewNote))
