@@ -25,5 +25,19 @@ namespace CollectSearch.Tests
             PathManager.SetProjectPath("P1");
             Assert.Equal(@"C:\App\Projects\P1\Notes\", PathManager.GetRecordPath("Notes"));
         }
+
+        [Fact]
+        public void WebMailRecordGoesToTheWebViewer()
+        {
+            Messengers.ProjectBasedMessenger = new MvvmFoundation.Wpf.Messenger();
+            NavigatingManager.GetNewInstance();
+            DataLayer.Record shown = null;
+            Action<DataLayer.Record> webViewer = r => shown = r;
+            Messengers.ProjectBasedMessenger.Register("Tab item Selected New Web Record", webViewer);
+            DataLayer.Record mail = new DataLayer.Record();
+            mail.RecordType = Globals.SAVE_WEBMAIL;
+            Messengers.ProjectBasedMessenger.NotifyColleagues("Request Sub TabItem to load the record", mail);
+            Assert.Same(mail, shown);
+        }
     }
 }

@@ -130,6 +130,7 @@ namespace CollectSearch.GUI.Managers
                      || (record.RecordType.ToLower() == StringEnum.stringValueOf(DocumentType.WEBPAGE).ToLower()) 
                      || (record.RecordType.ToLower() == "web page")
                      || (record.RecordType.ToLower() == StringEnum.stringValueOf(DocumentType.EMAIL).ToLower()) 
+                     || (record.RecordType.ToLower() == "web mail")
                      || (record.RecordType.ToLower() == StringEnum.stringValueOf(DocumentType.DOCUMENT).ToLower())
                     )
             {

@@ -164,7 +164,7 @@ namespace CollectSearch.GUI.ViewModels
                 viewType = typeof(WebVideoView);
             else if (type == "document" && !webDocuments.Contains(record.FileExtension))
                 viewType = typeof(FilePageView);
-            else if (type == "webimage" || type == "webpage" || type == "web page" || type == "email" || type == "document")
+            else if (type == "webimage" || type == "webpage" || type == "web page" || type == "email" || type == "web mail" || type == "document")
                 viewType = typeof(WebPageView);
             else if (type == "picture" || type == "web image")
                 viewType = typeof(PictureView);

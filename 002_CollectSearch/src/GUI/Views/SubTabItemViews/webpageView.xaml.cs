@@ -159,7 +159,7 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
         private void LoadRecordContent(Record newRecord)
         {
             string recordType = newRecord.RecordType;
-            if (newRecord.RecordType == "Web Image" || newRecord.RecordType == "Document" || newRecord.RecordType == "Email")
+            if (newRecord.RecordType == "Web Image" || newRecord.RecordType == "Document" || newRecord.RecordType == "Email" || newRecord.RecordType == "Web Mail")
             {
                 this.WebViewHomeBtn.Visibility = Visibility.Hidden;
                 this.tbkSelectColor.Visibility = Visibility.Hidden;
@@ -198,7 +198,7 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
 
                 this.MyDocSubTabHelpe.LoadContent(newRecord);
             }
-            else if (recordType == "Email")
+            else if (recordType == "Email" || recordType == "Web Mail")
             {
                 if (this.MyMailSubTabHelpe == null)
                 {
