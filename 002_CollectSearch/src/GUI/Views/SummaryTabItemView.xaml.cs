@@ -31,9 +31,7 @@ namespace CollectSearch.GUI.Views
         {
             InitializeComponent();
 
-            ProjectBasedMessenger.Register<DataLayer.Project>("Nav Mgr reload the summary after update",
-                              HandleLoadProject);
-            ProjectBasedMessenger.Register("Summary page re-generate and reload", ReloadSummaryPage);
+            RegisterProjectMessages();
             MainMessenger.Register<DataLayer.Project>("Nav Mgr load project step 1",
                               ResetDocumentHandle);
 
@@ -48,8 +46,21 @@ namespace CollectSearch.GUI.Views
             base.UserControl_Loaded(sender, e);
         }
 
+        private void RegisterProjectMessages()
+        {
+            ProjectBasedMessenger.Register<DataLayer.Project>("Nav Mgr reload the summary after update",
+                              HandleLoadProject);
+            ProjectBasedMessenger.Register("Summary page re-generate and reload", ReloadSummaryPage);
+        }
+
         protected override void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            SummaryTabViewModel curViewModel = e.NewValue as SummaryTabViewModel;
+            if (e.OldValue is SummaryTabViewModel && curViewModel != null)
+            {
+                RegisterProjectMessages();
+                HandleLoadProject(curViewModel.MyProject);
+            }
         }
 
         private void ReloadSummaryPage()
