@@ -186,9 +186,11 @@ namespace CollectSearch.GUI.Managers
                 return -1;
 
             List<TimeSpan> tempList;
-            // These are all the times at which the open record was viewed. First() below needs at
-            // least one of them.
+            // These are all the times at which the open record was viewed; with none there is
+            // nothing to go back from.
             tempList = NavigationHistory.Where(x => (x.Value == Globals.OpenRecord.RecordID)).Select(x => x.Key).ToList();
+            if (tempList.Count == 0)
+                return -1;
             TimeSpan ToBeRemoved; 
             // Example with the record seen once: for the history A, B, C with C open, the search
             // finds the last key before C's key, which is B's key. The result is B at index 1.
@@ -236,6 +238,8 @@ namespace CollectSearch.GUI.Managers
 
             List<TimeSpan> tempList;
             tempList = NavigationHistory.Where(x => (x.Value == Globals.OpenRecord.RecordID)).Select(x => x.Key).ToList();
+            if (tempList.Count == 0)
+                return -1;
             TimeSpan ToBeRemoved;
             // Example with the record seen once: in A, B, C with B open, FirstOrDefault finds C's
             // key at index 2. With repeated views, the step goes forward only from CurrentIndex,
