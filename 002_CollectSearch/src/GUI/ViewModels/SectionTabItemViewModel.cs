@@ -166,7 +166,7 @@ namespace CollectSearch.GUI.ViewModels
                 viewType = typeof(WebVideoView);
             else if (type == "document" && !webDocuments.Contains(record.FileExtension))
                 viewType = typeof(FilePageView);
-            else if (type == "webimage" || type == "webpage" || type == "web page" || type == "email" || type == "document")
+            else if (type == "webimage" || type == "webpage" || type == "web page" || type == "email" || type == "web mail" || type == "document")
                 viewType = typeof(WebPageView);
             else if (type == "picture" || type == "web image")
                 viewType = typeof(PictureView);
@@ -966,15 +966,14 @@ namespace CollectSearch.GUI.ViewModels
 
         /// <summary>
         /// To valiate the Record order is secure to do a move up/down/drag and drop
-        /// if any of <c>DataLayer.Record.DisplayIndex</c>  does not contain a value or contains 
-        /// the same value as the previous one, reorder all the <c>DataLayer.Record.DisplayIndex</c>.
+        /// if any of <c>DataLayer.Record.DisplayIndex</c>  does not contain a value or differs
+        /// from its list position, reorder all the <c>DataLayer.Record.DisplayIndex</c>.
         /// </summary>
         public void ValidateRecordListOrder()
         {
-            // If any DisplayIndex is null, every row is renumbered to its list position, 0 to
-            // Count - 1. Otherwise rows are renumbered only when some index is not greater than
-            // the one before it: 0, 3, 3 becomes 0, 1, 2, while 0, 5, 9 stays as it is. An empty
-            // list is never changed.
+            // If any DisplayIndex is null or differs from its list position, every row is
+            // renumbered to its list position, 0 to Count - 1: 0, 3, 3 becomes 0, 1, 2, and so
+            // does 0, 5, 9. An empty list is never changed.
             if (DatagridRecordList.Any(x => x.DisplayIndex == null))
             {
                 for (int index = DatagridRecordList.Count - 1; index >= 0; index--)
@@ -985,9 +984,9 @@ namespace CollectSearch.GUI.ViewModels
             else
             {
                 bool needUpdate = false;
-                for (int index = 0; index < DatagridRecordList.Count - 1; index++)
+                for (int index = 0; index < DatagridRecordList.Count; index++)
                 {
-                    if (DatagridRecordList[index].DisplayIndex >= DatagridRecordList[index + 1].DisplayIndex)
+                    if (DatagridRecordList[index].DisplayIndex != index)
                     {
                         needUpdate = true;
                         break;
@@ -1268,9 +1267,9 @@ namespace CollectSearch.GUI.ViewModels
 
         /// <summary>
         /// Shows the project dialog in move mode and waits for it to close. The destination tab ID
-        /// is then read from the dialog's OpenProjectDialogModel, and the record is moved through a
-        /// new RecordManager. The source tab ID is read before the move, so the final reload
-        /// refreshes the tab the record left.
+        /// is then read from the dialog's OpenProjectDialogModel, and if the dialog returned OK with a
+        /// section, the record is moved through a new RecordManager. The source tab ID is read
+        /// before the move, so the final reload refreshes the tab the record left.
         /// </summary>
         private void MoveCollection(object param)
         {
@@ -1286,6 +1285,11 @@ namespace CollectSearch.GUI.ViewModels
 
                 int tabId = record.Tab.TabID;
                 int destinTabId = (openProjectDlg.DataContext as OpenProjectDialogModel).CurrentRecordTabID;
+                if (openProjectDlg.DialogResult != true || destinTabId == 0)
+                {
+                    Mouse.OverrideCursor = null;
+                    return;
+                }
                 RecordManager recordManager = new RecordManager();
                 recordManager.MoveRecordProject(record, destinTabId);
 

@@ -83,6 +83,10 @@ namespace CollectSearch.GUI.Views
         private void OpenRecordNote()
         {
             SectionTabItemViewModel tabItemViewModel = this.DataContext as SectionTabItemViewModel;
+            if (tabItemViewModel == null)
+            {
+                return;
+            }
             tabItemViewModel.IsNotePadOpen = false;
             NoteContent.Focus();
 
@@ -110,6 +114,10 @@ namespace CollectSearch.GUI.Views
 
         private void AddTabNote()
         {
+            if (!(this.DataContext is SectionTabItemViewModel))
+            {
+                return;
+            }
             CreateNoteDialog noteDlg = new CreateNoteDialog();
             if (noteDlg.ShowDialog() == true
                 && !string.IsNullOrEmpty(noteDlg.NewNote))
@@ -292,6 +300,11 @@ namespace CollectSearch.GUI.Views
         private void RecordListDataGrid_MouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
             SectionTabItemViewModel tabItemViewModel = this.DataContext as SectionTabItemViewModel;
+            ListViewItem clickedRow = FindVisualParent<ListViewItem>(e.OriginalSource as UIElement);
+            if (clickedRow != null)
+            {
+                clickedRow.IsSelected = true;
+            }
 
             if (tabItemViewModel != null)
             {
@@ -456,6 +469,10 @@ namespace CollectSearch.GUI.Views
 
         private void RecordListDataGrid_CellEditEnding(object sender, Microsoft.Windows.Controls.DataGridCellEditEndingEventArgs e)
         {
+            if (e.EditAction == DataGridEditAction.Commit && e.EditingElement is TextBox)
+            {
+                ((TextBox)e.EditingElement).GetBindingExpression(TextBox.TextProperty).UpdateSource();
+            }
             Globals.ReCreateSummary = true;
             Globals.SaveToDabase();
 
