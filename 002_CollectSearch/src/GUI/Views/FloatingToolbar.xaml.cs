@@ -1954,6 +1954,7 @@ namespace CollectSearch.GUI.Views
                     }
                 }
 
+                GetUserOptionSetting();
                 return;
             }
 
@@ -1965,6 +1966,7 @@ namespace CollectSearch.GUI.Views
                 menuSaveToFolderMode.IsChecked = false;
                 menuSaveAsMode.IsChecked = true;
             }
+            GetUserOptionSetting();
         }
 
         private void menuSaveMode_Click(object sender, RoutedEventArgs e)
@@ -1976,6 +1978,7 @@ namespace CollectSearch.GUI.Views
                 menuSaveAsMode.IsChecked = false;
                 menuSaveToFolderMode.IsChecked = false;
             }
+            GetUserOptionSetting();
         }
 
         private void menuSaveToFolderMode_Click(object sender, RoutedEventArgs e)
@@ -1987,6 +1990,7 @@ namespace CollectSearch.GUI.Views
                 menuSaveAsMode.IsChecked = false;
                 menuSaveToFolderMode.IsChecked = true;
             }
+            GetUserOptionSetting();
         }
 
         private void Window_SourceInitialized(object sender, EventArgs e)
