@@ -448,7 +448,7 @@ namespace CaptureUtils
 
         public virtual String SaveClipboardCiation()
         {
-            String path = this.SavePath + DateTime.Now.GetHashCode() + ".htm";
+            String path = this.SavePath + (SaveMode == Utilities.Global.Global.SaveMode.SAVE_FOLDER ? SaveFile : DateTime.Now.GetHashCode() + ".htm");
 
             String s = System.Windows.Clipboard.GetDataObject().GetData(System.Windows.DataFormats.Text) as String;
             if (String.IsNullOrEmpty(s))

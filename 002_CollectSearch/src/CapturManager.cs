@@ -285,7 +285,7 @@ namespace CollectSearch
         {
             if (memoryImage == null)
                 return;
-            SaveFile = _captureDoc.SavePath + DateTime.Now.GetHashCode() + ".png";
+            SaveFile = _captureDoc.SavePath + (_saveMode == Global.SaveMode.SAVE_FOLDER ? _captureDoc.SaveFile : DateTime.Now.GetHashCode() + ".png");
             memoryImage.Save(SaveFile, System.Drawing.Imaging.ImageFormat.Png);
             memoryImage.Dispose();
 
@@ -1158,6 +1158,7 @@ namespace CollectSearch
 
             if (!SetTargetPath(_captureDoc, _captureType, _saveMode))
             {
+                StopCaptureTimer();
                 return;
             }
 
@@ -1506,8 +1507,9 @@ namespace CollectSearch
                 }
                 else if (mySaveType == CaptureTypes.DROP_PICTURE)
                 {
-                    string fileName = System.IO.Path.GetFileName(this.DropHtml);
-                    string fileExt = System.IO.Path.GetExtension(this.DropHtml);
+                    Uri picture;
+                    string fileName = Uri.TryCreate(this.DropFile, UriKind.Absolute, out picture) ? System.IO.Path.GetFileName(picture.LocalPath) : null;
+                    string fileExt = System.IO.Path.GetExtension(fileName);
                     sFileDlg.Filter = "Picture (*" + fileExt + ")|*" + fileExt;
                     sFileDlg.FileName = fileName;
 
