@@ -22,8 +22,6 @@ namespace CaptureUtils
             ApplicationHandle = handle;
             _windowHandle = (int)handle;
             _title = ShellAppsMonitor.GetWindowTitle(handle);
-            // Marks a window picture, which the picture view shows at its actual size.
-            _link = ToString();
         }
 
         /// <summary>Saves by capture type; the text captures as every document does. Returns the saved file's name.</summary>
@@ -60,6 +58,8 @@ namespace CaptureUtils
                 SaveFile = GetSaveFileName(".png");
                 window.Save(SavePath + SaveFile, ImageFormat.Png);
             }
+            // Marks a window picture, which the picture view shows at its actual size.
+            _link = ToString();
         }
 
         /// <summary>A copy of the dropped file.</summary>

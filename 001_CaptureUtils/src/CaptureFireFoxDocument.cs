@@ -127,7 +127,7 @@ namespace CaptureUtils
 
         public override void SaveAppFile()
         {
-            if (CaptureType == Global.SaveTypes.FullWebpage)
+            if (CaptureType == Global.SaveTypes.save_website)
             {
                 SaveWebPageImage();
             }
