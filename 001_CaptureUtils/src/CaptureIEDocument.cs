@@ -85,10 +85,7 @@ namespace CaptureUtils
                 case Global.SaveTypes.SAVE_WEBPAGE_AS_IMAGE:
                     if (DropHtmlString == null && LocationUrl != null)
                     {
-                        WebClient client = new WebClient();
-                        client.UseDefaultCredentials = true;
-                        client.Encoding = Encoding.UTF8;
-                        DropHtmlString = client.DownloadString(LocationUrl);
+                        DropHtmlString = new FileDownloader().DownloadPage(LocationUrl);
                     }
                     SaveAppFile();
                     break;

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace CaptureUtils
@@ -46,6 +48,27 @@ namespace CaptureUtils
             mut.WaitOne();
             counter++;
             mut.ReleaseMutex();
+        }
+
+        /// <summary>
+        /// The page at url as text, decoded by the charset its response or its meta tag declares (UTF-8 when it
+        /// declares none that is known); a byte order mark goes before both.
+        /// </summary>
+        public string DownloadPage(string url)
+        {
+            WebClient client = new WebClient();
+            client.UseDefaultCredentials = true;
+            byte[] page = client.DownloadData(url);
+            Match charset = Regex.Match(client.ResponseHeaders[HttpResponseHeader.ContentType] + Encoding.ASCII.GetString(page), "charset\\s*=\\s*[\"']?([\\w-]+)", RegexOptions.IgnoreCase);
+            Encoding encoding = Encoding.UTF8;
+            try
+            {
+                encoding = Encoding.GetEncoding(charset.Groups[1].Value);
+            }
+            catch (ArgumentException)
+            {
+            }
+            return new StreamReader(new MemoryStream(page), encoding, true).ReadToEnd();
         }
     }
 

@@ -166,7 +166,7 @@ namespace CaptureUtils
                 }
                 else
                 {
-                    baseUri1 = new Uri(baseUrl);
+                    baseUri1 = new Uri(locationUrl);
                 }
             }
             catch

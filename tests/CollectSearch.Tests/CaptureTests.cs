@@ -18,6 +18,7 @@ namespace CollectSearch.Tests
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "cs-capture-" + Guid.NewGuid().ToString("N"));
         private readonly Dictionary<string, string> _files = new Dictionary<string, string>();
+        private Encoding _served = Encoding.UTF8;
         private readonly HttpListener _listener = new HttpListener();
         private readonly string _site;
 
@@ -48,7 +49,7 @@ namespace CollectSearch.Tests
                 }
                 string body;
                 context.Response.StatusCode = _files.TryGetValue(context.Request.Url.AbsolutePath, out body) ? 200 : 404;
-                byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");
+                byte[] bytes = _served.GetBytes(body ?? "");
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 context.Response.Close();
             }
@@ -80,6 +81,30 @@ namespace CollectSearch.Tests
                 Assert.Contains("\"./page/" + Path.GetFileName(resource) + "\"", saved);
             }
             Assert.DoesNotContain(_site, saved);
+        }
+
+        [Fact]
+        public void RelativeLinkAndImageOfAPageInASubFolderResolveIntoThatFolder()
+        {
+            _files["/news/img/dot.png"] = "picture";
+            IHTMLDocument2 page = new HTMLDocumentClass();
+            page.write("<html><body><a href=\"other.html\">next</a><img src=\"img/dot.png\"></body></html>");
+            page.close();
+
+            new HtmlProcessor(page, _site + "news/page.html", "Page")
+                .saveHtmlPage((HTMLDocument)page, _dir + Path.DirectorySeparatorChar, "page.htm", _site + "news/page.html");
+
+            Assert.Contains("\"" + _site + "news/other.html\"", File.ReadAllText(Path.Combine(_dir, "page.htm")));
+            Assert.Equal(new[] { "picture" }, Directory.GetFiles(Path.Combine(_dir, "page")).Select(File.ReadAllText));
+        }
+
+        [Fact]
+        public void PageInTheCharsetItsMetaTagDeclaresIsReadAsWritten()
+        {
+            _served = Encoding.GetEncoding("iso-8859-1");
+            _files["/cafe.html"] = "<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=iso-8859-1\"></head><body>Caf\u00e9 cr\u00e8me</body></html>";
+
+            Assert.Contains("Caf\u00e9 cr\u00e8me", new FileDownloader().DownloadPage(_site + "cafe.html"));
         }
 
         [Fact]
