@@ -72,8 +72,8 @@ namespace CaptureUtils
         {
             // The name is the string hash of the URL joined with the current time, so repeated
             // captures of one URL get different names; the hash can be negative, giving a name
-            // such as "-12345.png".
-            SaveFile = (LocationUrl + DateTime.Now).GetHashCode().ToString() + ".png";
+            // such as "-12345.png". Save To Folder keeps the name chosen in the file dialog.
+            SaveFile = SaveMode == Global.SaveMode.SAVE_FOLDER ? SaveFile : (LocationUrl + DateTime.Now).GetHashCode().ToString() + ".png";
             if (pResult == WebsitesScreenshot.WebsitesScreenshot.Result.completed)
             {
                 __CaptureWebpageAsync.ImageFormat = WebsitesScreenshot.WebsitesScreenshot.ImageFormats.Png;

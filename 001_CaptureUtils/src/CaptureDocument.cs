@@ -502,7 +502,7 @@ namespace CaptureUtils
            
            if(Utilities.Global.Global.IsImageFile(ext))
            {
-               String newPath = this.SavePath + DateTime.Now.GetHashCode()+ext;
+               String newPath = this.SavePath + (SaveMode == Utilities.Global.Global.SaveMode.SAVE_FOLDER ? SaveFile : DateTime.Now.GetHashCode()+ext);
                File.Copy(path, newPath);
                this.SaveFile = Path.GetFileName(newPath);
            }
@@ -521,7 +521,7 @@ namespace CaptureUtils
 
         protected virtual String SaveDragDropCiation()
         {
-            String path = this.SavePath + DateTime.Now.GetHashCode() + ".htm";
+            String path = this.SavePath + (SaveMode == Utilities.Global.Global.SaveMode.SAVE_FOLDER ? SaveFile : DateTime.Now.GetHashCode() + ".htm");
 
             LorsaRio.CollectSearch.Utilities.TextHtmlConverter textHtmlConverter = new LorsaRio.CollectSearch.Utilities.TextHtmlConverter();
             String myHtmlText = textHtmlConverter.parsetext(this.DropTextString, true);
@@ -763,7 +763,7 @@ namespace CaptureUtils
                 case Utilities.Global.Global.SaveTypes.SAVE_OFFICE_DOCUMENT:
                 case Utilities.Global.Global.SaveTypes.SAVE_EMAIL_FILE:
                 case Utilities.Global.Global.SaveTypes.SAVE_DRAGDROP_EMAIL_FILE:
-                    this.SaveFile = DateTime.Now.GetHashCode() + Path.GetExtension(this.SourceFile);
+                    this.SaveFile = SaveMode == Utilities.Global.Global.SaveMode.SAVE_FOLDER ? SaveFile : DateTime.Now.GetHashCode() + Path.GetExtension(this.SourceFile);
                     
                     this.SaveAppFile();
                     break;

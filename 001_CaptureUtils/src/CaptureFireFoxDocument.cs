@@ -38,7 +38,7 @@ namespace CaptureUtils
 
         public void SaveWebPageImageCompleted(WebsitesScreenshot.WebsitesScreenshot.Result pResult)
         {
-            SaveFile = (LocationUrl + DateTime.Now).GetHashCode().ToString() + ".png";
+            SaveFile = SaveMode == Global.SaveMode.SAVE_FOLDER ? SaveFile : (LocationUrl + DateTime.Now).GetHashCode().ToString() + ".png";
 
             if (pResult == WebsitesScreenshot.WebsitesScreenshot.Result.Success)
             {

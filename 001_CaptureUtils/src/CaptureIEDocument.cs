@@ -95,7 +95,7 @@ namespace CaptureUtils
                     SaveDragDrop();
                     break;
                 case Global.SaveTypes.SAVE_DRAGDROP_PICTURE:
-                    SaveImageFile = (DropFileString + DropHtmlString + DateTime.Now).GetHashCode().ToString();
+                    SaveImageFile = SaveMode == Global.SaveMode.SAVE_FOLDER ? Path.GetFileNameWithoutExtension(SaveFile) : (DropFileString + DropHtmlString + DateTime.Now).GetHashCode().ToString();
                     DragdropType = "image";
                     SetDragDropFile(GetDropPicture());
                     SaveDragDrop();

@@ -41,7 +41,7 @@ namespace CaptureUtils
         /// </summary>
         public void SaveWebPageImageCompleted(WebsitesScreenshot.WebsitesScreenshot.Result pResult)
         {
-            SaveFile = (this.LocationUrl + System.DateTime.Now).GetHashCode().ToString() + ".png";
+            SaveFile = SaveMode == Global.SaveMode.SAVE_FOLDER ? SaveFile : (this.LocationUrl + System.DateTime.Now).GetHashCode().ToString() + ".png";
             if (pResult == WebsitesScreenshot.WebsitesScreenshot.Result.ScreenshotSuccessful)
             {
                 __CaptureWebpageAsync.ImageFormat = WebsitesScreenshot.WebsitesScreenshot.ImageFormats.Png;

@@ -19,7 +19,7 @@ namespace CaptureUtils
                 {
                     g.CopyFromScreen(bounds.Location, Point.Empty, bounds.Size, CopyPixelOperation.SourceCopy);
                 }
-                SaveFile = DateTime.Now.GetHashCode() + ".png";
+                SaveFile = SaveMode == Utilities.Global.Global.SaveMode.SAVE_FOLDER ? SaveFile : DateTime.Now.GetHashCode() + ".png";
                 screen.Save(SavePath + SaveFile, ImageFormat.Png);
             }
         }
