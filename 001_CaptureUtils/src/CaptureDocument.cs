@@ -503,7 +503,7 @@ namespace CaptureUtils
            if(Utilities.Global.Global.IsImageFile(ext))
            {
                String newPath = this.SavePath + (SaveMode == Utilities.Global.Global.SaveMode.SAVE_FOLDER ? SaveFile : DateTime.Now.GetHashCode()+ext);
-               File.Copy(path, newPath);
+               File.Copy(path, newPath, true);
                this.SaveFile = Path.GetFileName(newPath);
            }
            else
