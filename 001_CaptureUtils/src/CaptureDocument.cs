@@ -423,7 +423,6 @@ namespace CaptureUtils
 
         public virtual String SaveDocument()
         {
-            Application.Current.Properties["SAVED_PAGE"] =  SavePath + SaveFile;
 
             switch (_captureType)
             {
@@ -440,6 +439,7 @@ namespace CaptureUtils
                     break;
             }
 
+            Application.Current.Properties["SAVED_PAGE"] =  SavePath + SaveFile;
             this._title = this.Title;
             this._link = this.SavePath + SaveFile;
             
@@ -756,7 +756,6 @@ namespace CaptureUtils
 
         public override String SaveDocument()
         {
-            Application.Current.Properties["SAVED_PAGE"] = SavePath + SaveFile;
             
             switch (_captureType)
             {
@@ -777,6 +776,7 @@ namespace CaptureUtils
             }
 
             this._title = this.Title;
+            Application.Current.Properties["SAVED_PAGE"] = SavePath + SaveFile;
             this._link = this.SavePath + SaveFile;
             this._source = this.Author;
 
@@ -879,7 +879,7 @@ namespace CaptureUtils
                     if (srcFile.StartsWith("http:"))
                     {
                         FileDownloader f = new FileDownloader();
-                        f.Download(srcFile, this.SaveFile);
+                        f.Download(srcFile, this.SavePath + this.SaveFile);
                     }
                     else
                     {
