@@ -91,8 +91,8 @@ namespace CaptureUtils
                                         int iIndexProbe;
                                         string sTemPath;
                                         //http://stackoverflow.com/questions/3599611/is-there-a-c-sharp-equivalent-to-strrchr
-                                        iIndexProbe = SaveFile.LastIndexOf("\\");
-                                        sTemPath = SaveFile.Substring(0, iIndexProbe + 1);
+                                        iIndexProbe = filename.LastIndexOf("\\");
+                                        sTemPath = filename.Substring(0, iIndexProbe + 1);
 
 
 
@@ -105,6 +105,7 @@ namespace CaptureUtils
                                         }
                                         catch (System.Exception atte)
                                         {
+                                            Utilities.Global.Global.Logger.Error("Error saving attachment", atte);
                                         }
                                 }
 
@@ -113,6 +114,7 @@ namespace CaptureUtils
                             }
                             catch (System.Exception err)
                             {
+                                throw;
                             }
                         }
                     }
