@@ -64,15 +64,18 @@ namespace CaptureUtils
             FindFirstUrlCacheEntryEx(null, 0, NORMAL_CACHE_ENTRY, 0, IntPtr.Zero, ref FirstCacheEntryInfoBufferSize, null, null, null);
 
             IntPtr p = Marshal.AllocHGlobal(20 * 1024);
+            FirstCacheEntryInfoBufferSize = 20 * 1024;
             HEntry = FindFirstUrlCacheEntryEx(null, 0, NORMAL_CACHE_ENTRY, 0, p, ref FirstCacheEntryInfoBufferSize, null, null, null);
             do
             {
                 Marshal.PtrToStructure(p, stEntry);
                 if (stEntry.lpszSourceUrlName == link)
                 {
+                    FindCloseUrlCache(HEntry);
                     Marshal.FreeHGlobal(p);
                     return stEntry.lpszLocalFileName;
                 }
+                FirstCacheEntryInfoBufferSize = 20 * 1024;
             } while (FindNextUrlCacheEntryEx(HEntry, p, ref FirstCacheEntryInfoBufferSize, null, null, null));
             FindCloseUrlCache(HEntry);
             Marshal.FreeHGlobal(p);
