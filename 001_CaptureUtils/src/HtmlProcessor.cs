@@ -277,7 +277,9 @@ namespace CaptureUtils
 			endPos = html.IndexOf(closeTag, startPos, System.StringComparison.OrdinalIgnoreCase );
 			while( (startPos != -1) && (endPos != -1) )
 			{
-				int pos = html.IndexOf("src", startPos, System.StringComparison.OrdinalIgnoreCase );
+				int pos = html.IndexOf("src", startPos, endPos - startPos, System.StringComparison.OrdinalIgnoreCase );
+				if (pos != -1)
+				{
 			
 				int pos1 = html.IndexOf("\"", pos + 3);
 				int pos2 = html.IndexOf("\"", pos1 + 1);
@@ -305,21 +307,27 @@ namespace CaptureUtils
 					{
 						src = src.Substring(2);
 					}				
+					else if (src.StartsWith("//"))//relativeback to http
+					{
+						tempBase = baseUri.Scheme + ":";
+					}
 					else if (src.StartsWith("/"))
 					{
 						tempBase = "http://" + baseUri.Host + "/";
 						
 					}
-					else if (src.StartsWith("//"))//relativeback to http
-					{
-						tempBase = src;						
-					}
 
-					html = html.Insert(pos1 + 1, tempBase);
+					if (!tempBase.EndsWith("/") && !src.StartsWith("/"))
+					{
+						tempBase = tempBase + "/";
+					}
+					html = html.Remove(pos1 + 1, pos2 - pos1 - 1).Insert(pos1 + 1, tempBase + src.Substring((tempBase.EndsWith("/") && src.StartsWith("/")) ? 1 : 0));
 			
 				}
 
 
+
+				}
 
 				startPos = html.IndexOf(tag, endPos + 1, System.StringComparison.OrdinalIgnoreCase);
 				if(startPos == -1)
@@ -511,7 +519,7 @@ namespace CaptureUtils
                             pos = previousCssStr.IndexOf("\"", pos);
                             if (pos == -1)
                                 break;
-                            pos2 = previousCssStr.IndexOf("\"", pos);
+                            pos2 = previousCssStr.IndexOf("\"", pos + 1);
                             if (pos2 == -1)
                                 break;
                         }
@@ -539,7 +547,11 @@ namespace CaptureUtils
                                     {
                                         cssUnformattedSrc = cssUnformattedSrc.Substring(3);
 
-                                        tempBase = tempBase.Substring(0, tempBase.LastIndexOf("/") + 1);
+                                        string trimmedBase = tempBase.TrimEnd('/');
+                                        if (trimmedBase.LastIndexOf("/") > trimmedBase.IndexOf("//") + 1)
+                                        {
+                                            tempBase = trimmedBase.Substring(0, trimmedBase.LastIndexOf("/") + 1);
+                                        }
 
                                     }//while
                                 }//else if
@@ -810,7 +822,7 @@ namespace CaptureUtils
                              string REALExtension = System.IO.Path.GetExtension(System.IO.Path.GetExtension(hrefuri.AbsoluteUri));
 
                              //In some cases, the extension is too long (like .gif?ID....?55554.3154544), which is not what we want
-                             if (REALExtension.Length == 0 || REALExtension.Length > 4)
+                             if (REALExtension.Length == 0 || (REALExtension.Length > 4 && REALExtension.ToLower() != ".aspx"))
                              {
                                  REALExtension = System.IO.Path.GetExtension(myTempFilePath);
                              }
@@ -872,6 +884,7 @@ namespace CaptureUtils
                                                 extension = ".png";
                                             }
                                         }
+                                        im.Dispose();
 
                                     }    //end try
                                     catch (System.OutOfMemoryException ooe)
