@@ -87,60 +87,72 @@ namespace CollectSearch.Capture
             }
             FileStream fs = new FileStream(SavePath, FileMode.OpenOrCreate, FileAccess.Read);
             StreamReader sr = new StreamReader(fs);
-            string response = sr.ReadToEnd();
-            if (string.IsNullOrEmpty(response))
+            try
             {
-                WebClient client = new WebClient();
-                client.UseDefaultCredentials = true;
-                client.DownloadFile(url, savePath);
-                FileStream fileStreamNew = new FileStream(SavePath, FileMode.OpenOrCreate, FileAccess.Read);
-                StreamReader objStreamReader = new StreamReader(fileStreamNew);
-                response = objStreamReader.ReadToEnd();
-            }
-            if (!string.IsNullOrEmpty(response))
-            {
-                int charsetIndex = response.IndexOf("charset=", StringComparison.OrdinalIgnoreCase);
-                if (charsetIndex != -1)
+                string response = sr.ReadToEnd();
+                if (string.IsNullOrEmpty(response))
                 {
-                    int charsetEndIndex = response.IndexOf("\"", charsetIndex);
-                    string encodingStr = response.Substring(charsetIndex + "charset=".Length, charsetEndIndex - charsetIndex - "charset=".Length);
-                    if (encodingStr != null && encodingStr != "" && encodingStr.ToLower() != "iso-8859-1")
+                    sr.Close();
+                    fs.Close();
+                    WebClient client = new WebClient();
+                    client.UseDefaultCredentials = true;
+                    client.DownloadFile(url, SavePath);
+                    FileStream fileStreamNew = new FileStream(SavePath, FileMode.OpenOrCreate, FileAccess.Read);
+                    StreamReader objStreamReader = new StreamReader(fileStreamNew);
+                    fs = fileStreamNew;
+                    sr = objStreamReader;
+                    response = objStreamReader.ReadToEnd();
+                }
+                if (!string.IsNullOrEmpty(response))
+                {
+                    int charsetIndex = response.IndexOf("charset=", StringComparison.OrdinalIgnoreCase);
+                    if (charsetIndex != -1)
                     {
-                        Encoding encodings = Encoding.GetEncoding(encodingStr);
-                        fs.Position = 0;
-                        StreamReader tempStreamReader = new StreamReader(fs, encodings);
-                        response = tempStreamReader.ReadToEnd();
+                        int charsetEndIndex = response.IndexOf("\"", charsetIndex);
+                        string encodingStr = charsetEndIndex == -1 ? "" : response.Substring(charsetIndex + "charset=".Length, charsetEndIndex - charsetIndex - "charset=".Length);
+                        if (encodingStr != null && encodingStr != "" && encodingStr.ToLower() != "iso-8859-1")
+                        {
+                            Encoding encodings = Encoding.GetEncoding(encodingStr);
+                            fs.Position = 0;
+                            StreamReader tempStreamReader = new StreamReader(fs, encodings);
+                            response = tempStreamReader.ReadToEnd();
+                        }
                     }
                     sr.Close();
                     fs.Close();
+                    IHTMLDocument2 doc = new HTMLDocument();
+                    try
+                    {
+                        doc.write(response);
+                        doc.close();
+                    }
+                    catch
+                    {
+                        return null;
+                    }
+                    if (File.Exists(SavePath))
+                    {
+                        try
+                        {
+                            File.Delete(SavePath);
+                        }
+                        catch (Exception)
+                        {
+                            string _deleteFilePath = (System.Windows.Application.Current.Properties["CYBERKEEPER_ROOT_PATH"] as string) + "\\deleteFiles.xml";
+                            Utilities.CleanFiles.GetInstance().AddToDeleteList(_deleteFilePath, SavePath, Utilities.CleanFiles.DeleteType.Files);
+                        }
+                    }
+                    return doc;
                 }
-                IHTMLDocument2 doc = new HTMLDocument();
-                try
-                {
-                    doc.write(response);
-                    doc.close();
-                }
-                catch
+                else
                 {
                     return null;
                 }
-                if (File.Exists(SavePath))
-                {
-                    try
-                    {
-                        File.Delete(SavePath);
-                    }
-                    catch (Exception)
-                    {
-                        string _deleteFilePath = (System.Windows.Application.Current.Properties["CYBERKEEPER_ROOT_PATH"] as string) + "\\deleteFiles.xml";
-                        Utilities.CleanFiles.GetInstance().AddToDeleteList(_deleteFilePath, SavePath, Utilities.CleanFiles.DeleteType.Files);
-                    }
-                }
-                return doc;
             }
-            else
+            finally
             {
-                return null;
+                sr.Close();
+                fs.Close();
             }
         }
     }
