@@ -66,7 +66,7 @@ namespace CollectSearch.Common
             }
             if (string.IsNullOrEmpty(projectTagString))
             {
-                if (tags == null || tags.Count == 0)
+                if ((tags == null && addOnly) || (tags != null && tags.Count == 0))
                 {
                     return false;
                 }
@@ -126,7 +126,7 @@ namespace CollectSearch.Common
                 // Create those do not exist yet
                 foreach (string tag in tagList)
                 {
-                    Tag tempTag = db.Tags.FirstOrDefault(x => x.TagName == tag);
+                    Tag tempTag = newProject.Tags.FirstOrDefault(x => string.Equals(x.TagName, tag, StringComparison.OrdinalIgnoreCase)) ?? db.Tags.FirstOrDefault(x => x.TagName == tag);
                     if (tempTag == null)
                     {
                         tempTag = Tag.CreateTag(currTagId, tag);
@@ -173,7 +173,7 @@ namespace CollectSearch.Common
             }
             if (string.IsNullOrEmpty(recordTagString))
             {
-                if (tags == null || tags.Count == 0)
+                if ((tags == null && addOnly) || (tags != null && tags.Count == 0))
                 {
                     return false;
                 }
@@ -230,7 +230,7 @@ namespace CollectSearch.Common
                 // Create those do not exist yet
                 foreach (string tag in tagList)
                 {
-                    Tag tempTag = db.Tags.FirstOrDefault(x => x.TagName == tag);
+                    Tag tempTag = newRecord.Tags.FirstOrDefault(x => string.Equals(x.TagName, tag, StringComparison.OrdinalIgnoreCase)) ?? db.Tags.FirstOrDefault(x => x.TagName == tag);
                     if (tempTag == null)
                     {
                         tempTag = Tag.CreateTag(currTagId, tag);
@@ -250,7 +250,7 @@ namespace CollectSearch.Common
                     List<Tag> toRemove = newRecord.Tags.ToList();
                     foreach (Tag rtag in toRemove)
                     {
-                        if (!tagList.Contains(rtag.TagName))
+                        if (!tagList.Any(t => string.Equals(t, rtag.TagName, StringComparison.OrdinalIgnoreCase)))
                         {
                             newRecord.Tags.Remove(rtag);
                             newRecord.LastModifyTime = System.DateTime.UtcNow;
