@@ -68,7 +68,7 @@ namespace CollectSearch
             using (HtmlTextWriter myHtmlTextWriter = new HtmlTextWriter(myStringWriter))
             {
                 myHtmlTextWriter.Write("<html>\r\n<head>\r\n");
-                myHtmlTextWriter.Write("<meta http-equiv=\"Content-Type\"content=\"text/html;charse=UTF-8\"/>\r\n");
+                myHtmlTextWriter.Write("<meta http-equiv=\"Content-Type\" content=\"text/html;charset=UTF-8\"/>\r\n");
                 myHtmlTextWriter.Write("<title>" + HttpUtility.HtmlEncode(project.ProjectName) + "</title>");
                 myHtmlTextWriter.Write("</head>\r\n<body style=\"padding-left: 15%; padding-right: 15%; font-family: Arial, Helvetica, sans-serif;\">\r\n");
             }
@@ -98,7 +98,7 @@ namespace CollectSearch
                 }
                 else if (File.Exists(projPath + "CollectionSmallnals.png"))
                     myHtmlTextWriter.Write("<img src=\"./CollectionSmallnals.png\" height=\"70\" />\r\n");
-                myHtmlTextWriter.Write("</div>\r\n<table class=\"projViewInfo\" style=\"border-style:none; width:65%; margin:0 auto; font-size: large; color: #003399;\"\r\n");
+                myHtmlTextWriter.Write("</div>\r\n<table class=\"projViewInfo\" style=\"border-style:none; width:65%; margin:0 auto; font-size: large; color: #003399;\">\r\n");
                 myHtmlTextWriter.Write("<tr>\r\n<td style=\" width:30%; color: #003366\">Category:</td>\r\n<td>");
 
                 myHtmlTextWriter.Write(HttpUtility.HtmlEncode(project.Category.CategoryName));
@@ -159,7 +159,7 @@ namespace CollectSearch
                     else if (record.RecordType == "Document")
                     {
                         thumbnailFile = recordPath + "_smallnals.png";
-                        if (!File.Exists(thumbnailFile))
+                        if (!File.Exists(projPath + thumbnailFile))
                         {
                             if (!Directory.Exists(projPath + "\\Meta"))
                                 thumbnailFile = "File.png";
@@ -167,7 +167,7 @@ namespace CollectSearch
                                 thumbnailFile = "Meta\\File.png";
                         }
                         link = recordPath + ".htm";
-                        if (!File.Exists(link))
+                        if (!File.Exists(projPath + link))
                             link = recordPath;
                     }
                     else
