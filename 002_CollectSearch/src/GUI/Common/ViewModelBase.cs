@@ -193,41 +193,30 @@ namespace CollectSearch.GUI.Common
 
         protected virtual void NotifyPropertyChanged(string info)
         {
-            // The local copy means a subscriber removing itself after the null check cannot cause
-            // a NullReferenceException, and the queued lambda uses the same copy. This class's
-            // PropertyChanged hides the base event, so only its own subscribers are notified.
-            PropertyChangedEventHandler localHandler = this.PropertyChanged;
-            if (localHandler != null)
+            // Raised through the base class's RaisePropertyChanged, on the event that bindings and
+            // property observers subscribe to. Off the main thread the notice is posted and raised
+            // later. For example, SetError called from DoWork posts its HasErrors notice. On the
+            // main thread it is raised synchronously.
+            if (Dispatcher.CurrentDispatcher != MainThread.Instance)
             {
-                // Off the main thread the notice is posted and raised later. For example, SetError
-                // called from DoWork posts its HasErrors notice. On the main thread it is raised
-                // synchronously.
-                if (Dispatcher.CurrentDispatcher != MainThread.Instance)
+                Action action = () => RaisePropertyChanged(info);
+                this.QueueOnOwnerThread(action);
+                return;
+            }
+            else
+            {
+                // A FormatException from a handler is swallowed here, while other exceptions
+                // propagate.
+                try
                 {
-                    Action action = () => localHandler(this, new PropertyChangedEventArgs(info));
-                    this.QueueOnOwnerThread(action);
-                    return;
+                    RaisePropertyChanged(info);
                 }
-                else
+                catch (FormatException)
                 {
-                    // A FormatException from a handler is swallowed here, while other exceptions
-                    // propagate.
-                    try
-                    {
-                        localHandler(this, new PropertyChangedEventArgs(info));
-                    }
-                    catch (FormatException)
-                    {
 
-                    }
                 }
             }
         }
-
-        /// <summary>
-        /// 实现INotifyPropertyChanged接口
-        /// </summary>
-        public new event PropertyChangedEventHandler PropertyChanged;
 
         protected void OnModelResetEvent()
         {
