@@ -14,6 +14,7 @@ namespace CollectSearch.GUI.Dialogs
     {
         int myFont = 5;
         Color selectColor;
+        Color selectBackColor;
         public int MyFont
         {
             get
@@ -131,7 +132,7 @@ namespace CollectSearch.GUI.Dialogs
                 string color = "#54" + hex;
                 System.Windows.Media.Color c = (Color)ColorConverter.ConvertFromString(color);
                 backColor.Background = new SolidColorBrush(Color.FromArgb(c.A, c.R, c.G, c.B));
-                selectColor = c;
+                selectBackColor = c;
             }
         }
 
