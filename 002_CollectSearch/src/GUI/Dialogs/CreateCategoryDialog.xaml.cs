@@ -24,7 +24,6 @@ namespace CollectSearch.GUI.Dialogs
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            DialogResult = true;
             var categoryName = txtBoxCategoryName.Text;
             if (string.IsNullOrEmpty(categoryName))
             {
@@ -45,8 +44,7 @@ namespace CollectSearch.GUI.Dialogs
             }
 
             //Check if same category name already exist!
-            if (DataRepository.GetDatabasesContext().Categories.Any(x => string.Compare(categoryName, x.CategoryName, 
-                                                                             StringComparison.CurrentCulture) == 0))
+            if (DataRepository.GetDatabasesContext().Categories.Any(x => x.CategoryName == categoryName))
             {
                 categoryName = string.Empty;
                 MessageWindow.ShowMessage(LocalResources.CreateCategoryDialogRes.CategoryNameMsgCaption,
@@ -65,11 +63,14 @@ namespace CollectSearch.GUI.Dialogs
                 DataRepository.GetDatabasesContext().SaveChanges();
 
                 NewCategory = newCategory;
+                DialogResult = true;
             }
             catch (Exception ex)
             {
                 NewCategory = null;
                 Global.Logger.Error("Error error logging", ex);
+                MessageWindow.ShowMessage(LocalResources.CreateCategoryDialogRes.CategoryNameMsgCaption,
+                    ex.Message, MessageBoxButton.OK, MessageBoxImage.Error);
             }
             Close();
         }
