@@ -221,11 +221,10 @@ namespace CollectSearch.GUI.Dialogs
 
             #endregion
 
-            DialogResult = true;
-
             //set values and return
             if (isImportProject)
             {
+                DialogResult = true;
                 ProjectName = newProjectName;
                 ProjectCategory = comBoxCategory.SelectedItem as Category;
                 ProjectDescription = newProjectDesc;
@@ -260,10 +259,13 @@ namespace CollectSearch.GUI.Dialogs
                     }
 
                     p.CreateProject(projectType, newCategoryID, newProjectName, newProjectDesc, tags, isImportProject);
+                    DialogResult = true;
                 }
                 catch (Exception ex)
                 {
                     Utilities.Global.Global.Logger.Error("Error error logging", ex);
+                    UIControls.MessageWindow.ShowMessage(CollectSearch.GUI.LocalResources.CreateProjectDialogRes.CreateProjectCaption, ex.Message, MessageBoxButton.OK, MessageBoxImage.Hand);
+                    return;
                 }
                 finally
                 {
