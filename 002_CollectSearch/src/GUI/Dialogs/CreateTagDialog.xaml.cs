@@ -69,8 +69,6 @@ namespace CollectSearch.GUI.Dialogs
         /// </param>
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            this.DialogResult = true;
-
             string tagName = this.txtBoxTagName.Text;
 
             if (string.IsNullOrEmpty(tagName))
@@ -103,9 +101,11 @@ namespace CollectSearch.GUI.Dialogs
             IxderaLocalDatabaseEntities entities = DataRepository.GetDatabasesContext();
 
             // Check whether the tag already exist
-            if (entities.Tags.Any(x => string.Compare(tagName, x.TagName, StringComparison.CurrentCulture) == 0))
+            if (entities.Tags.Any(x => x.TagName == tagName))
             {
                 this.NewTag = entities.Tags.FirstOrDefault(x => x.TagName == tagName);
+
+                this.DialogResult = true;
 
                 this.Close();
 
@@ -113,9 +113,10 @@ namespace CollectSearch.GUI.Dialogs
             }
 
             // Save new tag into database
+            Tag newTag = null;
             try
             {
-                Tag newTag = DataLayer.Tag.CreateTag(
+                newTag = DataLayer.Tag.CreateTag(
                     DataRepository.GetTableNextID(DataRepository.DbTableName.Tag), tagName);
 
                 entities.AddToTags(newTag);
@@ -123,10 +124,17 @@ namespace CollectSearch.GUI.Dialogs
                 entities.SaveChanges();
 
                 this.NewTag = newTag;
+
+                this.DialogResult = true;
             }
             catch (Exception ex)
             {
                 this.NewTag = null;
+
+                if (newTag != null && newTag.EntityState != System.Data.EntityState.Detached)
+                {
+                    entities.Detach(newTag);
+                }
 
                 Global.Logger.Error("Error error logging", ex);
             }
