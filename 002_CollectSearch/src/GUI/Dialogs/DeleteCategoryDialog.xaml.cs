@@ -38,7 +38,6 @@ namespace CollectSearch.GUI.Dialogs
 
         private void btnDelete_Click(object sender, RoutedEventArgs e)
         {
-            DialogResult = true;
             var selectCategory = comBoxCategory.SelectedItem as Category;
 
             if (selectCategory == null)
@@ -69,6 +68,9 @@ namespace CollectSearch.GUI.Dialogs
             catch (Exception ex)
             {
                 Global.Logger.Error("Error error logging", ex);
+                DataRepository.GetDatabasesContext().Detach(selectCategory);
+                UIControls.MessageWindow.ShowMessage(LocalResources.CreateCategoryDialogRes.DeleteCategoryCaption,
+                    ex.Message, MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
 
@@ -80,6 +82,7 @@ namespace CollectSearch.GUI.Dialogs
 
             // Ask Navigation Manager to refresh selected category treenode (and its project table list)
             Common.Messengers.MainMessenger.NotifyColleagues("Nav Mgr Reload treeview Request");
+            DialogResult = true;
             Close();
         }
 
