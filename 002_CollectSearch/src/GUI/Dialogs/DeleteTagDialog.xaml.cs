@@ -35,7 +35,6 @@ namespace CollectSearch.GUI.Dialogs
         private void btnDelete_Click(object sender, RoutedEventArgs e)
         {
             DataRepository.GetDatabasesContext();
-            this.DialogResult = true;
 
             Tag selectedTag = comBoxTag.SelectedItem as Tag;
 
@@ -69,6 +68,9 @@ namespace CollectSearch.GUI.Dialogs
             catch (Exception ex)
             {
                 Utilities.Global.Global.Logger.Error("Error error logging", ex);
+                DataRepository.GetDatabasesContext().Detach(selectedTag);
+                UIControls.MessageWindow.ShowMessage(CreateCategoryDialogRes.DeleteTagCaption, ex.Message,
+                                                                          System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
                 return;
             }
 
@@ -78,6 +80,7 @@ namespace CollectSearch.GUI.Dialogs
             }
 
             Common.Messengers.MainMessenger.NotifyColleagues("Nav Mgr Reload treeview Request");
+            this.DialogResult = true;
             Close();
         }
         
