@@ -163,9 +163,19 @@ namespace CollectSearch.GUI.Dialogs
 
             List<Project> myQuery = null;
 
-            myQuery = (from record in dbContext.Projects
-                       orderby record.AccessedTimeStamp descending
-                       select record).Take(15).ToList();
+            if (DialogType == OpenPageType.SAVE_AS)
+            {
+                myQuery = (from record in dbContext.Projects
+                           where (record.ProjectID != Globals.OpenProject.ProjectID)
+                           orderby record.AccessedTimeStamp descending
+                           select record).Take(15).ToList();
+            }
+            else
+            {
+                myQuery = (from record in dbContext.Projects
+                           orderby record.AccessedTimeStamp descending
+                           select record).Take(15).ToList();
+            }
 
             if (myQuery == null || myQuery.Count == 0)
             {
@@ -173,6 +183,7 @@ namespace CollectSearch.GUI.Dialogs
                 return;
             }
 
+            _recentList = null;
             if (_recentList == null || (_recentList.Count > 0 && _recentList[0].LastAccessTime != myQuery[0].AccessedTimeStamp))
             {
                 _recentList = new List<ProjectDisplayData>();
