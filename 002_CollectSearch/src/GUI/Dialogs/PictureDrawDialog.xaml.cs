@@ -18,6 +18,7 @@ namespace CollectSearch.GUI.Dialogs
         private bool isHighlighter = false;
         private int thickness = 3;
         private Color selectColor;
+        private Color penColor;
 
         public bool IsHighlighter
         {
@@ -144,10 +145,13 @@ namespace CollectSearch.GUI.Dialogs
         private void chboxHighlighter_Unchecked(object sender, RoutedEventArgs e)
         {
             thicknessTextbox.Text = "3";
+            selectColor = penColor;
+            txtBoxLocation.Background = new SolidColorBrush(selectColor);
         }
 
         private void chboxHighlighter_Checked(object sender, RoutedEventArgs e)
         {
+            penColor = selectColor;
             thicknessTextbox.Text = "12";
             chboxStraightLine.IsChecked = true;
             string colorString = Application.Current.Properties["MarkerColor"] as string;
