@@ -31,7 +31,7 @@ namespace CollectSearch.GUI.Dialogs
                 return;
             }
 
-            if (txtValue.Length > Gui.Common.Globals.MAX_CATEGORY_NAME_LEN)
+            if (txtValue.Length > Gui.Common.Globals.MAX_PROJECT_NAME_LEN)
             {
                 txtValue = string.Empty;
                 MessageBox.ShowMessage(
