@@ -28,6 +28,8 @@ namespace CollectSearch.GUI.Dialogs
 
         private WindowProgressbar winProgbar;
 
+        private bool moveFailed;
+
         public StoreFolderDialog()
         {
             InitializeComponent();
@@ -74,6 +76,7 @@ namespace CollectSearch.GUI.Dialogs
 
         private void moveFolderLoaction()
         {
+            moveFailed = false;
             try
             {
                 try
@@ -88,6 +91,7 @@ namespace CollectSearch.GUI.Dialogs
                     }
                     catch (Exception e)
                     {
+                        moveFailed = true;
                         UIControls.MessageWindow.ShowMessage(StoreFolderDialogRes.MoveCaption, StoreFolderDialogRes.MoveSpaceFailMsg, MessageBoxButton.OK, MessageBoxImage.Error);
                         Global.Logger.Error("Error error logging", e);
                         return;
@@ -103,6 +107,11 @@ namespace CollectSearch.GUI.Dialogs
         private void moveFolderLoactionCompleted(RunWorkerCompletedEventArgs e)
         {
             winProgbar.Close();
+
+            if (moveFailed)
+            {
+                return;
+            }
 
             CompleteFolderChange();
         }
@@ -145,8 +154,6 @@ namespace CollectSearch.GUI.Dialogs
 
         private void okButton_Click(object sender, RoutedEventArgs e)
         {
-            DialogResult = true;
-
             newPathName = txtBoxLocation.Text;
             String productName = System.Windows.Forms.Application.ProductName;
             if (string.IsNullOrEmpty(newPathName))
@@ -204,6 +211,7 @@ namespace CollectSearch.GUI.Dialogs
                         else
                         {
                             CompleteFolderChange();
+                            DialogResult = true;
                             return;
                         }
                     }
@@ -230,6 +238,7 @@ namespace CollectSearch.GUI.Dialogs
                     CompleteFolderChange();
                 }
             }
+            DialogResult = true;
         }
 
         private void btnChange_Click(object sender, RoutedEventArgs e)
