@@ -70,7 +70,7 @@ namespace CollectSearch.GUI.Dialogs
         {
             try
             {
-                IsolatedStorageFile Storage = IsolatedStorageFile.GetUserStoreForAssembly();
+                using (IsolatedStorageFile Storage = IsolatedStorageFile.GetUserStoreForAssembly())
 
                 using (IsolatedStorageFileStream FS = new IsolatedStorageFileStream("RememberMeChecked", FileMode.Create, Storage))
                 {
