@@ -25,7 +25,7 @@ namespace CollectSearch.GUI.Managers
 
         public void CreateRecord(Record newRecord)
         {
-            int maxRecordID = DataRepository.GetDatabasesContext().Records.OrderByDescending(r => r.RecordID).Select(r => r.RecordID).First();
+            int maxRecordID = DataRepository.GetDatabasesContext().Records.OrderByDescending(r => r.RecordID).Select(r => r.RecordID).FirstOrDefault();
             newRecord.RecordID = maxRecordID + 1;
 
             Tab tab = null;
@@ -48,6 +48,7 @@ namespace CollectSearch.GUI.Managers
             catch (Exception ex)
             {
                 Global.Logger.Error("Error logging", ex);
+                throw;
             }
             MainMessenger.NotifyColleagues("A Record has been updated", newRecord);
         }
@@ -73,6 +74,7 @@ namespace CollectSearch.GUI.Managers
             catch (Exception ex)
             {
                 Global.Logger.Error("Error logging", ex);
+                throw;
             }
             MainMessenger.NotifyColleagues("A Record has been updated", deleteRecord);
             //delete all the related files
