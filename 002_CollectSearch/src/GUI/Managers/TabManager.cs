@@ -1,7 +1,7 @@
 /*
  * Adds and removes Tab rows through the shared database context. Both methods log save failures
- * instead of throwing and then announce the change with "A Tab has been updated" on the main
- * messenger.
+ * instead of throwing and announce the change with "A Tab has been updated" on the main
+ * messenger only when the save succeeds.
  */
 using System;
 using System.Linq;
@@ -18,8 +18,8 @@ namespace CollectSearch.GUI.Managers
         {
             int tabId;
             // The new ID is the highest existing TabID plus one, so a maximum of 7 gives 8. With
-            // no tabs at all, First throws before anything is added.
-            tabId = (from u in DataRepository.GetDatabasesContext().Tabs orderby u.TabID descending select u.TabID).First();
+            // no tabs at all, FirstOrDefault gives 0, so the first tab gets 1.
+            tabId = (from u in DataRepository.GetDatabasesContext().Tabs orderby u.TabID descending select u.TabID).FirstOrDefault();
             newTab.TabID = tabId+1;
             newTab.Project = Globals.OpenProject;
 
@@ -34,8 +34,9 @@ namespace CollectSearch.GUI.Managers
             }
             catch (Exception ex)
             {
-                // The failure is only logged, so the update message below is still sent.
+                // The failure is logged and the update message below is not sent.
                 Global.Logger.Error("Error logging", ex);
+                return;
             }
             MainMessenger.NotifyColleagues("A Tab has been updated", newTab);
         }
@@ -45,9 +46,9 @@ namespace CollectSearch.GUI.Managers
             Tab prevTab=null;
             try 
 	        {
-                // The first tab of the open project is read before the delete, so it can be
-                // deleteTab itself. It is null when the project has no tabs or the query fails.
-                prevTab = (from u in DataRepository.GetDatabasesContext().Tabs where u.Project.ProjectID == Globals.OpenProject.ProjectID select u).First();
+                // The first other tab of the open project is read before the delete. It is null
+                // when the project has no other tabs or the query fails.
+                prevTab = (from u in DataRepository.GetDatabasesContext().Tabs where u.Project.ProjectID == Globals.OpenProject.ProjectID && u.TabID != deleteTab.TabID select u).First();
 	        }
 	        catch (Exception)
 	        {
@@ -61,6 +62,7 @@ namespace CollectSearch.GUI.Managers
             catch (Exception ex)
             {
                 Global.Logger.Error("Error logging", ex);
+                return deleteTab;
             }
 
             MainMessenger.NotifyColleagues("A Tab has been updated", deleteTab);
