@@ -208,8 +208,9 @@ namespace CollectSearch.GUI.ViewModels
 				Globals.OpenRecord.LastModifyTime = new DateTime?(DateTime.UtcNow);
 				DataRepository.GetDatabasesContext().SaveChanges();
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				MessageBox.Show(ex.Message);
 			}
 		}
 
@@ -228,8 +229,14 @@ namespace CollectSearch.GUI.ViewModels
 		{
 			// Copies the display values back to the stored record; Rating must have a value here.
 			this.MyRecord.Rating = new byte?(this.Rating.Value);
-			this.MyRecord.RecordName = this.RecordName;
-			this.MyRecord.Publishers = this.Publishers;
+			if (this.MyRecord.RecordName.Length <= 120 || this.RecordName != this.MyRecord.RecordName.Substring(0, 120) + "...")
+			{
+				this.MyRecord.RecordName = this.RecordName;
+			}
+			if (this.Publishers != " ")
+			{
+				this.MyRecord.Publishers = this.Publishers;
+			}
 		}
 
 		protected void NotifyPropertyChanged(string info)
@@ -238,10 +245,10 @@ namespace CollectSearch.GUI.ViewModels
 			if (handler != null)
 			{
 				// Raises the event directly on the dispatcher held by MainThread.Instance. On any
-				// other thread it runs synchronously through that thread's own dispatcher.
+				// other thread it runs synchronously through that dispatcher.
 				if (Dispatcher.CurrentDispatcher != MainThread.Instance)
 				{
-					Dispatcher.CurrentDispatcher.Invoke(new Action(delegate
+					MainThread.Instance.Invoke(new Action(delegate
 					{
 						handler(this, new PropertyChangedEventArgs(info));
 					}), new object[0]);
