@@ -122,6 +122,7 @@ namespace CollectSearch.GUI.ViewModels
             {
                 // Any failure of the query leaves the section list null instead of letting the
                 // exception propagate.
+                Global.Logger.Error("Error loading project sections", e);
                 CurrentProjectTabs = null;
             }
 
@@ -137,10 +138,13 @@ namespace CollectSearch.GUI.ViewModels
             CurrentRecord = null;
             CurrentEmailSubject = null;
             CurrentEmailSender = null;
+            CurrentEmailReceivers = null;
             CurrentRecordCaptureDate = null;
             CurrentRecordRating = 0;
             CurrentProjectTabs = null;
-            CurrentRecordTags = null;
+            CurrentRecordLink = null;
+            _currentRecordTags = null;
+            RaisePropertyChanged("CurrentRecordTags");
         }
         /// <summary>
         /// Copies a selected record into the bound fields. Records whose type is not "Email" are
@@ -152,6 +156,8 @@ namespace CollectSearch.GUI.ViewModels
             // Stops the save in every setter below. It must be cleared at the end of this method,
             // or later edits would never be saved.
             _isLoadingRecord = true;
+            try
+            {
             if (Ratings == null)
             {
                 var temp = new Dictionary<int, int>();
@@ -215,7 +221,11 @@ namespace CollectSearch.GUI.ViewModels
             // record just loaded.
             Globals.OpenRecord = rec;
             _isTabChanged = false;
-            _isLoadingRecord = false;
+            }
+            finally
+            {
+                _isLoadingRecord = false;
+            }
         }
 
         #endregion record and project load functions
@@ -335,7 +345,7 @@ namespace CollectSearch.GUI.ViewModels
                 DateTime capDate;
                 // Text that DateTime.TryParse rejects is kept for display but written nowhere. A
                 // parsed date is saved without setting ReCreateSummary.
-                if (DateTime.TryParse(value, out capDate))
+                if (CurrentRecord != null && DateTime.TryParse(value, out capDate))
                 {
                     CurrentRecord.PublishedDate = capDate;
                     if (CurrentRecord != null && !_isLoadingRecord)
@@ -489,7 +499,7 @@ namespace CollectSearch.GUI.ViewModels
             {
                 try
                 {
-                    createdTagsStringList = tagString.Split(',').ToList();
+                    createdTagsStringList = tagString.Split(',').Select(x => x.Trim()).Where(x => x.Length > 0).ToList();
                     // Snapshot taken before any additions, so the removal loop below looks only at
                     // tags already on the record and can remove them while iterating the copy.
                     var prevTags = CurrentRecord.Tags.Where(x => x.TagName != null).ToList();
@@ -522,7 +532,9 @@ namespace CollectSearch.GUI.ViewModels
                 }
                 catch (Exception e1)
                 {
+                    Global.Logger.Error("Error updating record tags", e1);
                     createdTagsStringList = null;
+                    return createdTags;
                                       
                 }
             }
