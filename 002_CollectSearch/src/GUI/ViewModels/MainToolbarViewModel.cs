@@ -123,7 +123,9 @@ namespace CollectSearch.GUI.ViewModels
                     // Finds the default workspace again with the same case- and space-insensitive
                     // match and stores the new flag on that entity in the context from
                     // GetDatabasesContext.
-                    DAL.DataRepository.GetDatabasesContext().Workspaces.FirstOrDefault(x => x.WorkspaceName.ToLower().Trim() == "default").IsTimeStampOnNote = _isTimeStamped;
+                    DAL.Workspace workspace = DAL.DataRepository.GetDatabasesContext().Workspaces.FirstOrDefault(x => x.WorkspaceName.ToLower().Trim() == "default");
+                    if (workspace != null)
+                        workspace.IsTimeStampOnNote = _isTimeStamped;
                     RaisePropertyChanged("IsTimeStamped");
                 }
             }
