@@ -1,7 +1,7 @@
 /*
  * Holds display copies of a stored Record's name, publishers, rating, capture date and type, taken
  * once in the constructor and never written back. Only RecordName and Publishers raise change
- * notifications, which go through the current dispatcher when it is not the main one.
+ * notifications, which go through the main dispatcher when raised from another thread.
  */
 using DataLayer;
 using System;
@@ -104,7 +104,7 @@ namespace CollectSearch.GUI.ViewModels.Objects
 				{
 					// Unlike DisplayRecord, a notification from another thread is queued with
 					// BeginInvoke, so the setter returns before the handlers run.
-					Dispatcher.CurrentDispatcher.BeginInvoke(new Action(delegate
+					MainThread.Instance.BeginInvoke(new Action(delegate
 					{
 						handler(this, new PropertyChangedEventArgs(info));
 					}), new object[0]);
