@@ -153,8 +153,11 @@ namespace CollectSearch.GUI.ViewModels
             set
             {
                 _currentProject = value;
-                CurrentProjectTagString = CollectSearch.Common.ProcessTags.GetTagString(_currentProject.MyProject);
-                LoadProjectTabs(_currentProject.MyProject);
+                if (_currentProject != null)
+                {
+                    CurrentProjectTagString = CollectSearch.Common.ProcessTags.GetTagString(_currentProject.MyProject);
+                    LoadProjectTabs(_currentProject.MyProject);
+                }
                 RaisePropertyChanged("CurrentProject");
             }
         }
