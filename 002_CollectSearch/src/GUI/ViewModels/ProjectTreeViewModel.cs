@@ -69,7 +69,7 @@ namespace CollectSearch.GUI.ViewModels
 
         public void LoadMyTree()
         {
-            // ALL has no case of its own and falls to the default. That rebuilds the top tree,
+            // Any other type falls to the default. That rebuilds the top tree,
             // which resets every non-recent branch back to a placeholder.
             switch(MyTreeNodeType){
                 case TreeNodeType.RECENT:
@@ -83,6 +83,9 @@ namespace CollectSearch.GUI.ViewModels
                     break;
                 case TreeNodeType.DATE:
                     this.RefreshDateNode();
+                    break;
+                case TreeNodeType.ALL:
+                    this.RefreshAllNode();
                     break;
                 default:
                     this.LoadTopTree();
