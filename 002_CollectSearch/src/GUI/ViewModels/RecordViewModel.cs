@@ -73,8 +73,8 @@ namespace CollectSearch.GUI.ViewModels
         /// </summary>
         private bool _isTabChanged;
         /// <summary>
-        /// Section ID the record had before the latest section change; it is used as the source of
-        /// a move.
+        /// Section ID the record had before the first section change since its load or the last
+        /// move; it is used as the source of a move.
         /// </summary>
         private int _previousRecordTabID;
         /// <summary>
@@ -543,10 +543,11 @@ namespace CollectSearch.GUI.ViewModels
             {
                 if (_currentRecordTabID != value)
                 {
-                    // Keeping the old ID is what lets MoveRecordTab name the source section; a
-                    // load stores the previous record's section here, and a user pick afterwards
-                    // replaces it with this record's loaded section.
-                    _previousRecordTabID = _currentRecordTabID;
+                    // Keeping the old ID is what lets MoveRecordTab name the source section; it
+                    // is stored only while no change is pending, so a second pick before the
+                    // move keeps the record's real section.
+                    if (!_isTabChanged)
+                        _previousRecordTabID = _currentRecordTabID;
                     _currentRecordTabID = value;
                     // The section is looked up in Globals.OpenProject.Tabs and not in
                     // CurrentProjectTabs, so a missing match leaves Tab null.
@@ -636,9 +637,9 @@ namespace CollectSearch.GUI.ViewModels
                 // but us a try catch block since this  may produce an error
                 try
                 {
-                    // Each piece between commas is one tag name; pieces are not trimmed here, so
-                    // the checks below compare them in different ways.
-                    cTags = tagString.Split(new Char[] { ',' }).ToList();
+                    // Each piece between commas is one tag name; pieces are trimmed here and empty
+                    // pieces are dropped.
+                    cTags = tagString.Split(new Char[] { ',' }).Select(x => x.Trim()).Where(x => x.Length > 0).ToList();
                     // The names in place before the edit are copied so the removal pass can loop
                     // while the collection itself changes.
                     List<Tag> originalTags = CurrentRecord.Tags.Where(x => x.TagName != null).ToList();
