@@ -182,6 +182,10 @@ namespace CollectSearch.GUI.ViewModels
                             SearchResultData searchResultData = new SearchResultData();
                             searchResultData.ProjectName = x.Tab.Project.ProjectName;
                             searchResultData.SearchTypeName = SearchDialogRes.SearchTypeId_RecordTag;//Record Tag;
+                            if (!x.Tab.Project.CategoryReference.IsLoaded)
+                            {
+                                x.Tab.Project.CategoryReference.Load();
+                            }
                             searchResultData.CategoryName = x.Tab.Project.Category.CategoryName;
                             searchResultData.RecordName = x.RecordName;
                             searchResultData.AccessedTimeStamp = x.CaptureDate.ToString("d");
