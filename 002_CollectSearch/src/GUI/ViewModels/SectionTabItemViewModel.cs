@@ -221,6 +221,7 @@ namespace CollectSearch.GUI.ViewModels
                 DisplayRecord dr = new DisplayRecord(r);
                 _linkRecordList.Add(dr);
             }
+            RaisePropertyChanged("LinkRecordList");
 
             if (_myTab != null)
             {
@@ -868,6 +869,8 @@ namespace CollectSearch.GUI.ViewModels
         /// </summary>
         private void MoveUp(object param)
         {
+            if (CurrentRecord == null)
+                return;
             int id = CurrentRecord.RecordID;
             // Validation runs first so that the indices are non-null and strictly increasing;
             // without it, swapping two equal indices would leave the order unchanged.
@@ -929,6 +932,8 @@ namespace CollectSearch.GUI.ViewModels
         /// </summary>
         private void MoveDown(object param)
         {
+            if (CurrentRecord == null)
+                return;
             int id = CurrentRecord.RecordID;
             ValidateRecordListOrder();
             DataLayer.Record r = DatagridRecordList.FirstOrDefault(x => x.RecordID == id);
@@ -1295,7 +1300,10 @@ namespace CollectSearch.GUI.ViewModels
 
                 DataLayer.Tab tab = DataLayer.DataRepository.GetDatabasesContext().Tabs.FirstOrDefault(x => x.TabID == destinTabId);
                 if (tab == null)
+                {
+                    Mouse.OverrideCursor = null;
                     return;
+                }
 
                 Mouse.OverrideCursor = null;
                 // When IsOpenRecord is set, the destination project is loaded and a message asks
