@@ -74,8 +74,9 @@ namespace CollectSearch.GUI.ViewModels.SubTabItemViewModels
 
                     RecordList = vrecords.ToObservableCollection();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Utilities.Global.Global.Logger.Error("Error loading summary records", ex);
                     RecordList = null;
                 }
             }   
@@ -126,9 +127,9 @@ namespace CollectSearch.GUI.ViewModels.SubTabItemViewModels
                 IsApplicationStartup = false;
                 return;
             }
-            Globals.IsSoftNavigating = true;
-            
             if (CurrentRecord == null) return;
+            
+            Globals.IsSoftNavigating = true;
 
             ProjectBasedMessenger.NotifyColleagues("Nav Mgr Selected Record Changed", CurrentRecord.MyRecord);
             Globals.IsSoftNavigating = false;
@@ -160,8 +161,9 @@ namespace CollectSearch.GUI.ViewModels.SubTabItemViewModels
 
                         RecordList = vrecords.ToObservableCollection();
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        Utilities.Global.Global.Logger.Error("Error reloading summary records", ex);
                         RecordList = null;
                     }
                 }
