@@ -21,14 +21,7 @@ namespace CollectSearch.GUI.ViewModels
             RecordType = record.RecordType;
             RecordName = record.RecordName;
 
-            if(string.IsNullOrEmpty(record.Link))
-            {
-                Publishers = " ";
-            }
-            else
-            {
-                Publishers = record.Link;
-            }
+            Publishers = record.Publishers;
 
             CaptureDate = record.CaptureDate;
             HasNote = true;
