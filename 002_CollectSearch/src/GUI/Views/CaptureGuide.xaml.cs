@@ -217,6 +217,7 @@ namespace CollectSearch.GUI.Views
                             + Environment.NewLine + Environment.NewLine + LocalResources.CaptureGuideRes.CancelGuide;
 
             FloatingToolbar floatToolbar = Application.Current.Properties["WindowToolbar"] as FloatingToolbar;
+            ToolbarSubmenuBackground = floatToolbar.menuSaveAppWindow.Background;
 
             floatToolbar.ClipImageBarBtn.ContextMenu.PlacementTarget = floatToolbar.ClipImageBarBtn;
             floatToolbar.ClipImageBarBtn.ContextMenu.IsOpen = true;
@@ -373,6 +374,7 @@ namespace CollectSearch.GUI.Views
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
+            Application.Current.Properties["CaptureGuideWindowOpened"] = false;
             this.Close();
         }
 
