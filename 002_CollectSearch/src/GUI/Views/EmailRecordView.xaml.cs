@@ -101,8 +101,11 @@ namespace CollectSearch.GUI.Views
                     {
                         File.Copy(fileName, path, true);
                     }
-                    catch (Exception)
-                    { }
+                    catch (Exception ex)
+                    {
+                        Utilities.Global.Global.Logger.Error("Error copying thumbnail", ex);
+                        return;
+                    }
 
                     Globals.OpenRecord.LastModifyTime = DateTime.UtcNow;
                     Globals.SaveToDabase();
@@ -165,11 +168,17 @@ namespace CollectSearch.GUI.Views
                 thumbWidth = (int)((double)80 / ratio);
                 thumbHeight = 80;
             }
-            ti = orgImg.GetThumbnailImage(thumbWidth, thumbHeight, null, IntPtr.Zero);
-            ti.Save(path);
-
-            orgImg.Dispose();
-            ti.Dispose();
+            try
+            {
+                ti = orgImg.GetThumbnailImage(thumbWidth, thumbHeight, null, IntPtr.Zero);
+                ti.Save(path);
+            }
+            finally
+            {
+                orgImg.Dispose();
+                if (ti != null)
+                    ti.Dispose();
+            }
 
             Globals.OpenRecord.LastModifyTime = DateTime.UtcNow;
             Globals.SaveToDabase();
@@ -230,6 +239,7 @@ namespace CollectSearch.GUI.Views
 
                 if (width == 0 || height == 0)
                 {
+                    customersImage.Dispose();
                     return;
                 }
 
@@ -250,6 +260,10 @@ namespace CollectSearch.GUI.Views
                 catch (Exception e)
                 {
                     Utilities.Global.Global.Logger.Error("Error error logging", e);
+                }
+                finally
+                {
+                    customersImage.Dispose();
                 }
             }
         }
@@ -352,8 +366,8 @@ namespace CollectSearch.GUI.Views
                     selectedImage.Source = bmi;
 
 
-                    double height = selectedImage.Height;
-                    double width = selectedImage.Width;
+                    double height = bmi.PixelHeight;
+                    double width = bmi.PixelWidth;
 
                     if (height > width)
                     {
