@@ -85,7 +85,7 @@ namespace CollectSearch.GUI.Views
 					this.Height = 650 + (screenHeight - 650) / 2;
 					if (screenHeight - 650 < 50)
 					{
-						this.Height = screenWidth - 40;
+						this.Height = screenHeight - 40;
 					}
 					else
 					{
@@ -218,6 +218,7 @@ namespace CollectSearch.GUI.Views
 
 		protected override void OnStateChanged(EventArgs e)
 		{
+			base.OnStateChanged(e);
 			if (WindowState == WindowState.Minimized)
 			{
 				GC.Collect();
