@@ -90,7 +90,7 @@ namespace CollectSearch.GUI.Views
                 }
                 catch (Exception err)
                 {
-
+                    MainMessenger.NotifyColleagues("MainWindowView Statusbar Message Changed", err.Message);
                 }
             }
         }
@@ -386,7 +386,12 @@ namespace CollectSearch.GUI.Views
                 }
                 string _userId = null;
 
-                IsolatedStorageFile foruser = IsolatedStorageFile.GetUserStoreForAssembly();
+                using (IsolatedStorageFile foruser = IsolatedStorageFile.GetUserStoreForAssembly())
+                {
+                if (!foruser.FileExists("UserSessionId-" + Thread.CurrentPrincipal.Identity.Name))
+                {
+                    return;
+                }
 
                 using (IsolatedStorageFileStream rawStream = new IsolatedStorageFileStream
                     ("UserSessionId-" + Thread.CurrentPrincipal.Identity.Name, System.IO.FileMode.Open, foruser))
@@ -423,6 +428,7 @@ namespace CollectSearch.GUI.Views
                 doc.All["UserInfo"].SetAttribute("Value", _userId);
                 doc.All["RememberMe"].SetAttribute("Value", rememberMe.ToString());
                 doc.All["Submit"].InvokeMember("Click");
+                }
             }
             else if (identity.IndexOf("/edit/", StringComparison.OrdinalIgnoreCase) != -1) // edit a version
             {
@@ -432,6 +438,10 @@ namespace CollectSearch.GUI.Views
             else if (identity.IndexOf("/download/", StringComparison.OrdinalIgnoreCase) != -1) // download a version
             {
                 #region download 
+                if (!IsWebSiteUrl(doc.Url))
+                {
+                    return;
+                }
                 string reportFileName = doc.All["downloadCollectionFile"].GetAttribute("Value");
                 if (!string.IsNullOrEmpty(reportFileName))
                 {
