@@ -132,7 +132,7 @@ namespace CollectSearch.GUI.Views
                 else
                 {
                     ThumbH = (int)thumbnailAreaW;
-                    ThumbW = 46;
+                    ThumbW = (int)(thumbnailAreaW * ratio);
                 }
                 
                 try
@@ -150,6 +150,7 @@ namespace CollectSearch.GUI.Views
                 }
                 catch (Exception ex)
                 {
+                    CImg.Dispose();
                     global::Utilities.Global.Global.Logger.Error("Error error logging", ex);
                 }
 
@@ -184,6 +185,7 @@ namespace CollectSearch.GUI.Views
                     }
                     if (ThumbW == 0 || ThumbH == 0)
                     {
+                        CImg.Dispose();
                         return;
                     }
                     resizedBitmap = ResizeBitmap(CImg, ThumbW, ThumbH);
