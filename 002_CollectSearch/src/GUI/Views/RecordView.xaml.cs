@@ -79,6 +79,7 @@ namespace CollectSearch.GUI.Views {
                 Bitmap img = new Bitmap(filename);
 
                 img.Save(stream, ImageFormat.Png);
+                stream.Position = 0;
                 img.Dispose();
                 bmp.BeginInit();
                 bmp.StreamSource = stream;
@@ -88,7 +89,10 @@ namespace CollectSearch.GUI.Views {
                 try {
                     File.Copy(filename, desFile, true);
                 }
-                catch (Exception ex) { }
+                catch (Exception ex) {
+                    Global.Logger.Error("Error copying thumbnail", ex);
+                    return;
+                }
 
                 Globals.OpenRecord.LastModifyTime = DateTime.UtcNow;
                 Globals.SaveToDabase();
@@ -134,11 +138,16 @@ namespace CollectSearch.GUI.Views {
                 newHeight = 80;
             }
 
-            thumnail = Img.GetThumbnailImage(newWidth, newHeight, null, new IntPtr());
-            thumnail.Save(img);
-
-            Img.Dispose();
-            thumnail.Dispose();
+            try {
+                thumnail = Img.GetThumbnailImage(newWidth, newHeight, null, new IntPtr());
+                thumnail.Save(img);
+            }
+            finally {
+                Img.Dispose();
+                if (thumnail != null) {
+                    thumnail.Dispose();
+                }
+            }
 
             Globals.OpenRecord.LastModifyTime = DateTime.UtcNow;
             Globals.SaveToDabase();
@@ -187,12 +196,12 @@ namespace CollectSearch.GUI.Views {
 
                 double scale = (double)img.Height / (double)img.Width;
 
-                if (scale > 1) { // if the smallnals are taller than it is wide
+                if (scale > height / width) { // if the smallnals are taller than the thumbnail area
                     newHeight = 57;
                     newWidth = (int)(newHeight / scale);
                 } else {
                     newWidth = (int)width;
-                    newHeight = 57;
+                    newHeight = (int)(newWidth * scale);
                 }
 
                 if (newWidth == 0 || newHeight == 0) {
@@ -201,6 +210,7 @@ namespace CollectSearch.GUI.Views {
                 try {
                     thumbImg = this.ResizeBitmap(img, newWidth, newHeight);
                     thumbImg.Save(stream, ImageFormat.Png);
+                    stream.Position = 0;
                     img.Dispose();
                     thumbImg.Dispose();
                     bmp.BeginInit();
@@ -298,6 +308,7 @@ namespace CollectSearch.GUI.Views {
                     Bitmap bitmap = new Bitmap(thumnnail);
 
                     bitmap.Save(stream, ImageFormat.Png);
+                    stream.Position = 0;
                     bitmap.Dispose();
                     bmp.BeginInit();
                     bmp.StreamSource = stream;
@@ -313,7 +324,9 @@ namespace CollectSearch.GUI.Views {
                     this.imgPopup.Placement = System.Windows.Controls.Primitives.PlacementMode.MousePoint;
                     this.imgPopup.IsOpen = true;
                 }
-                catch (Exception ex) { }
+                catch (Exception ex) {
+                    Global.Logger.Error("Error loading thumbnail preview", ex);
+                }
             }
         }
 
