@@ -112,9 +112,12 @@ namespace CollectSearch.GUI.Views
             waitWindow.Show();
             System.Windows.Application.Current.Properties["WaitWindow"] = waitWindow;
             proj = projList.FirstOrDefault();
-            proj.CategoryReference.Load();
-            proj.Tabs.Load();
-            proj.Tags.Load();
+            if (proj != null)
+            {
+                proj.CategoryReference.Load();
+                proj.Tabs.Load();
+                proj.Tags.Load();
+            }
             MainMessenger.NotifyColleagues("Nav Mgr load project step 1", proj);
             Console.WriteLine("Collection has been Loaded.");
             var wnd = System.Windows.Application.Current.Properties["WaitWindow"] as WaitWindow;
