@@ -229,7 +229,7 @@ namespace CollectSearch.GUI.Views
 
         private void myNoteGridToggleButton_Unchecked(object sender, RoutedEventArgs e)
         {
-            contentNoteColumn.Width = new GridLength(RecordListDataGrid.ActualWidth * 0.14);
+            contentNoteColumn.Width = !gridLength.IsAuto ? gridLength : new GridLength(RecordListDataGrid.ActualWidth * 0.14);
 
             myNotePadPanel.Visibility = Visibility.Visible;
             myNoteSidebarControl.Visibility = Visibility.Hidden;
@@ -474,10 +474,10 @@ namespace CollectSearch.GUI.Views
                 ((TextBox)e.EditingElement).GetBindingExpression(TextBox.TextProperty).UpdateSource();
             }
             Globals.ReCreateSummary = true;
-            Globals.SaveToDabase();
 
             Record row = (Record)e.Row.Item;
             row.LastModifyTime = DateTime.UtcNow;
+            Dispatcher.BeginInvoke(new Action(() => Globals.SaveToDabase()));
 
             _datagridIsUnderEdit = false;
         }
