@@ -84,7 +84,7 @@ namespace CollectSearch.GUI.Views
             webPageEditor = StaticViewHolder.GetWebPageEditor();
             if (webPageEditor.Parent != null)
             {
-                (webPageEditor.Parent as Grid).Children.Remove(citationEditor);
+                (webPageEditor.Parent as Grid).Children.Remove(webPageEditor);
             }
             if (webBrowser != null && priviousGrid != null)
             {
@@ -182,8 +182,8 @@ namespace CollectSearch.GUI.Views
             if (MediaPlayer != null)
             {
                 mediaPriviousGrid.Children.Clear();
-                mediaPriviousGrid.Background = System.Windows.Media.Brushes.Black;
                 mediaPriviousGrid = parentGrid;
+                mediaPriviousGrid.Background = System.Windows.Media.Brushes.Black;
                 mediaPriviousGrid.Children.Add(MediaPlayer);
                 return MediaPlayer;
             }
