@@ -72,6 +72,8 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
 
                 sw = new StreamWriter(fi, false, Encoding.GetEncoding(encoding));
                 sw.Write(citationEditor.ContentHtml);
+                sw.Close();
+                sw = null;
                 Global.OpenRecord.LastModifyTime = DateTime.UtcNow;
                 Global.SaveToDabase();
 
@@ -83,9 +85,9 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
                 CapturManager cap = CapturManager.CreateCaptureManager();
                 cap.SaveWebThumbnail(pngfile, htmlfile, true);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                citationEditor.ContentHtml = "";
+                MessageBox.Show(ex.Message);
             }
             if (sw != null)
             {
