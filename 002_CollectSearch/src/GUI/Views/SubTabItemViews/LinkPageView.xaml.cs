@@ -58,6 +58,7 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
                     System.Drawing.Bitmap CImg = new System.Drawing.Bitmap(imgPath);
 
                     CImg.Save(mstream, System.Drawing.Imaging.ImageFormat.Png);
+                    mstream.Position = 0;
                     CImg.Dispose();
                     ColectImage.BeginInit();
                     ColectImage.StreamSource = mstream;
