@@ -106,7 +106,8 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
         // Change the movie's position with the slider.
         private void SeekToMediaPosition(object sender, RoutedPropertyChangedEventArgs<double> args)
         {
-            timelineSlider.Maximum = myMediaPlayer.NaturalDuration.TimeSpan.TotalMilliseconds;
+            if (myMediaPlayer.NaturalDuration.HasTimeSpan)
+                timelineSlider.Maximum = myMediaPlayer.NaturalDuration.TimeSpan.TotalMilliseconds;
             int SliderValue = (int) timelineSlider.Value;
 
             // Overloaded constructor takes the arguments days, hours, minutes, seconds, miniseconds.
