@@ -84,6 +84,8 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
                 string encodingType = noteEditor.Document.Encoding;
                 writer = new StreamWriter(filePath, false, Encoding.GetEncoding(encodingType));
                 writer.Write(noteEditor.ContentHtml);
+                writer.Close();
+                writer = null;
 
 
                 Globals.OpenRecord.LastModifyTime = DateTime.UtcNow;
@@ -103,7 +105,7 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
             }
             catch (Exception ex)
             {
-                noteEditor.ContentHtml = "";
+                System.Windows.MessageBox.Show(ex.Message);
             }
             if (writer != null)
             {
