@@ -355,7 +355,7 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
                         {
                             theFont = dialog.SelectFont;
                         }
-                        myTextBlock.FontFamily = new FontFamily(theFont.FontFamily.ToString());
+                        myTextBlock.FontFamily = new FontFamily(theFont.FontFamily.Name);
                         switch (theFont.Style)
                         {
                             case System.Drawing.FontStyle.Italic:
@@ -494,7 +494,8 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
             }
             catch (Exception ex)
             {
-                Global.Logger.Error("Error logging", ex);
+                ReportSaveFailure(ex);
+                return;
             }
 
             var originalPath = Globals.GetRecordPath(Record);
@@ -502,16 +503,17 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
             try
             {
                 using (FileStream fs = File.Open(originalPath,
-                                                 FileMode.OpenOrCreate,
+                                                 FileMode.Create,
                                                  FileAccess.ReadWrite))
                 {
                     try
                     {
                         encoder.Save(fs);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        //do nothing
+                        ReportSaveFailure(ex);
+                        return;
                     }
                 }
             }
@@ -520,18 +522,27 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
                 //if the file is not available we save the modification with the ext .bak
                 int ext = originalPath.LastIndexOf(System.IO.Path.GetExtension(originalPath));
                 originalPath = originalPath.Insert(ext, ".bak");
-                using (FileStream fs = File.Open(originalPath,
-                                                 FileMode.OpenOrCreate,
-                                                 FileAccess.ReadWrite))
+                try
                 {
-                    try
+                    using (FileStream fs = File.Open(originalPath,
+                                                     FileMode.Create,
+                                                     FileAccess.ReadWrite))
                     {
-                        encoder.Save(fs);
+                        try
+                        {
+                            encoder.Save(fs);
+                        }
+                        catch (Exception ex)
+                        {
+                            ReportSaveFailure(ex);
+                            return;
+                        }
                     }
-                    catch (Exception)
-                    {
-                        //do nothing
-                    }
+                }
+                catch (Exception ex)
+                {
+                    ReportSaveFailure(ex);
+                    return;
                 }
             }
            
@@ -601,6 +612,15 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
                                                      MessageBoxButton.OK,
                                                      MessageBoxImage.Hand);
             }
+        }
+  
+        private void ReportSaveFailure(Exception ex)
+        {
+            Global.Logger.Error("Error logging", ex);
+            UIControls.MessageWindow.ShowMessage(PictureViewRes.OpenPictureCaption,
+                                                 ex.Message,
+                                                 MessageBoxButton.OK,
+                                                 MessageBoxImage.Hand);
         }
   
         #endregion
