@@ -198,7 +198,12 @@ namespace CollectSearch.GUI.Views
                 else
                 {
                     string key = "\\#jina#\\";
-                    string last = path.Substring(path.IndexOf(key) + key.Length);
+                    int keyPos = path.IndexOf(key);
+                    if (keyPos == -1)
+                    {
+                        return;
+                    }
+                    string last = path.Substring(keyPos + key.Length);
                     int flag = last.IndexOf("\\");
                     if (flag == -1)
                     {
