@@ -253,7 +253,9 @@ namespace CollectSearch.GUI.Views {
                  objCDOMsg.To = emailTo; 
                  objCDOMsg.Send();
             } 
-            catch ( Exception ) { 
+            catch ( Exception ex ) { 
+                Global.Logger.Error( "Error logging", ex );
+                throw;
             }       
        }
 
@@ -262,6 +264,9 @@ namespace CollectSearch.GUI.Views {
                     String attachment = null;
                     Project p = Globals.OpenProject;
                     Record r = Globals.OpenRecord;
+                    if ( r == null ) {
+                        return;
+                    }
                     string path = Globals.GetRecordPath(r);
                     string subject = null;
                     if ( r != null ) {
@@ -420,7 +425,6 @@ namespace CollectSearch.GUI.Views {
             catch ( System.Net.WebException ) {
                 UIControls.MessageWindow.ShowMessage( MainToolbarViewRes.LoggingOffLocallyCaption, MainToolbarViewRes.AuthenticationNoAccessMsg + Environment.NewLine + MainToolbarViewRes.AuthenticationNoAccessMsg3, MessageBoxButton.OK, MessageBoxImage.Warning );
                 ConnectivityStatus.IsOffline = true;
-                ConnectivityStatus.IsOffline = false;
             }
 
             menuOnlineUserName.Visibility = Visibility.Visible;
