@@ -9,8 +9,10 @@ namespace CollectSearch
         public GetAppName(int hwnd)
         {
             int id = win32.GetWindowProcessID(hwnd);
-            Process pro = Process.GetProcessById(id);//等价与在进程管理器中的进程名
-            string d = pro.ProcessName;
+            using (Process pro = Process.GetProcessById(id))//等价与在进程管理器中的进程名
+            {
+                string d = pro.ProcessName;
+            }
         }
     }
 
