@@ -147,14 +147,15 @@ namespace CollectSearch
         public ISupportsEdit GetISupportsEditControl(Control ctlFocus)
         {
             // Walks up the Parent chain from the focused control to the nearest ancestor that
-            // implements ISupportsEdit, and returns null if there is none. Each parent is cast to
-            // Control, so every ancestor passed on the way must be a Control.
-            while (!(ctlFocus is ISupportsEdit) && (ctlFocus != null))
+            // implements ISupportsEdit, and returns null if there is none. Ancestors that are not
+            // Controls, such as layout panels, are passed through on the way.
+            DependencyObject current = ctlFocus;
+            while (!(current is ISupportsEdit) && (current != null))
             {
-                ctlFocus = (Control)ctlFocus.Parent;
+                current = LogicalTreeHelper.GetParent(current);
             }
 
-            return (ISupportsEdit)ctlFocus;
+            return (ISupportsEdit)current;
         }
 
         /// <summary>
@@ -198,8 +199,8 @@ namespace CollectSearch
         }
 
         /// <summary>
-        /// Unknown headers are ignored. Redo does nothing for a TextBox, and delete clears the
-        /// whole text rather than only the selection.
+        /// Unknown headers are ignored. Redo does nothing for a TextBox, and delete clears only
+        /// the selection.
         /// </summary>
         public void DoTextBoxCommand(TextBox textbox, string menuIndex)
         {
@@ -210,7 +211,7 @@ namespace CollectSearch
                 case "_Cut": textbox.Cut(); break;
                 case "_Copy": textbox.Copy(); break;
                 case "_Paste": textbox.Paste(); break;
-                case "_Delete": textbox.Text = ""; break;
+                case "_Delete": textbox.SelectedText = ""; break;
                 case "_Select All": textbox.SelectAll(); break;
             }
         }
@@ -225,8 +226,8 @@ namespace CollectSearch
                 case "_Copy": textbox.Copy(); break;
                 case "_Paste": textbox.Paste(); break;
                 case "_Delete":
-                    // Delete replaces the content of the whole document, not just the selection.
-                    TextRange documentRange = new TextRange(textbox.Document.ContentStart, textbox.Document.ContentEnd);
+                    // Delete replaces only the selected content.
+                    TextRange documentRange = new TextRange(textbox.Selection.Start, textbox.Selection.End);
                     documentRange.Text = "";
                     break;
                 case "_Select All": textbox.SelectAll(); break;
