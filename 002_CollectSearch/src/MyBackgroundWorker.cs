@@ -121,9 +121,20 @@ namespace CollectSearch
         /// </summary>
         public void SetBackgroundWorkerFinished(NamedBackgroundWorker backgroundWorker)
         {
-            if (_backgroundWorkers.Contains(backgroundWorker))
+            bool removed;
+            Monitor.Enter(_backgroundWorkers);
+            try
             {
-                this.RemoveBackgroundWorker(backgroundWorker);
+                removed = _backgroundWorkers.Remove(backgroundWorker);
+            }
+            finally
+            {
+                Monitor.Exit(_backgroundWorkers);
+            }
+            if (removed)
+            {
+                NotifyPropertyChanged("RunningBackgroundWorkers");
+                NotifyPropertyChanged("Processing");
             }
         }
 
