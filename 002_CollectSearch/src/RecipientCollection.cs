@@ -84,7 +84,7 @@ namespace CollectSearch
                 // Records are laid out back to back: with 3 recipients and a record size of S
                 // bytes, the block is 3S bytes and the records start at offsets 0, S and 2S.
                 _handle = Marshal.AllocHGlobal(_count * size);
-                int ptr = (int)_handle;
+                long ptr = _handle.ToInt64();
 
                 foreach (Recipient recipient in outer)
                 {
@@ -110,7 +110,7 @@ namespace CollectSearch
                 {
                     Type type = typeof(MapiMailMessage.MAPIHelperInterop.MapiRecipDesc);
                     int size = Marshal.SizeOf(type);
-                    int ptr = (int)_handle;
+                    long ptr = _handle.ToInt64();
                     for (int i = 0; i < _count; i++)
                     {
                         // DestroyStructure releases the memory the marshaller allocated for each
