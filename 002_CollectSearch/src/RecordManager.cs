@@ -64,7 +64,7 @@ namespace CollectSearch
             Record existRecord = null;
             try
             {
-                existRecord = DataRepository.GetDatabasesContext().Records.Where(x => x.Tab.TabID == tabId).OrderBy(x => x.DisplayIndex).OrderBy(x => x.CaptureDate).First();
+                existRecord = DataRepository.GetDatabasesContext().Records.Where(x => x.Tab.TabID == tabId).OrderBy(x => x.DisplayIndex).ThenBy(x => x.CaptureDate).First();
             }
             catch
             {
@@ -237,15 +237,15 @@ namespace CollectSearch
             
             string newFileName = null, srcFileName = null;
 
+            if (!destTab.ProjectReference.IsLoaded) destTab.ProjectReference.Load();                     
+
             string curPath = Globals.GetRecordPath(curRecord);
             string movedPath = Globals.GetMovedRecordPath(destTab.Project, curRecord);
             srcFileName = System.IO.Path.GetFileNameWithoutExtension(movedPath);
             
-            if (!destTab.ProjectReference.IsLoaded) destTab.ProjectReference.Load();                     
-            
             {
                 string filePath = Path.GetDirectoryName(curPath) + "\\" + Path.GetFileNameWithoutExtension(curPath);
-                string errorPath = (Application.Current.Properties["CYBERKEEPER_ROOT_PATH"] as string) + "\\deleteFiles.txt";
+                string errorPath = (Application.Current.Properties["CYBERKEEPER_ROOT_PATH"] as string) + "\\deleteFiles.xml";
 
                 try
                 {
