@@ -53,7 +53,7 @@ namespace CollectSearch
 
             if (filePath == null) return;
 
-            string extentionPart = Path.GetExtension(filePath);
+            string extentionPart = Path.GetExtension(filePath).ToLowerInvariant();
             string htmPath = filePath + ".htm";
             if (File.Exists(htmPath))
             {
@@ -73,7 +73,12 @@ namespace CollectSearch
                     }
                     _parentTabItem.MyBrowser.Source = new Uri(filePath, UriKind.RelativeOrAbsolute);                    
                 }
-                catch (Exception) { }
+                catch (Exception ex)
+                {
+                    UIControls.MessageWindow.ShowMessage(SubTabHelperRes.DisplayDocumentCaption
+                        , ex.Message
+                        , MessageBoxButton.OK, MessageBoxImage.Hand);
+                }
             }
         }
 
