@@ -45,6 +45,7 @@ namespace CollectSearch
                     UIControls.MessageWindow.ShowMessage(SubTabHelperRes.DisplayDocumentCaption
                         , SubTabHelperRes.DocumentNotLocatedMsg + myRef.FileName + SubTabHelperRes.DocumentNotLocatedMsg2
                         , MessageBoxButton.OK, MessageBoxImage.Hand);
+                    path = null;
                 }
             }
 
