@@ -123,7 +123,7 @@ namespace CollectSearch
                                     int indexOfSrc = currentObject.outerHTML.IndexOf("src=", StringComparison.OrdinalIgnoreCase);
 
                                     if (indexOfSrc == -1)
-                                        return;
+                                        continue;
 
                                     indexOfSrc = currentObject.outerHTML.IndexOf("\"", indexOfSrc) + 1;
 
@@ -165,9 +165,10 @@ namespace CollectSearch
 
                     html = ((HTMLDocumentClass)doc).documentElement.outerHTML;
                 }
-                catch
+                catch (Exception ex)
                 {
-                    return;
+                    // keep the unresized html and show it anyway
+                    Utilities.Global.Global.Logger.Error("Error error logging", ex);
                 }
 
                 _parentTabItem.MyBrowser.NavigateToString(html);
