@@ -16,7 +16,7 @@ namespace CollectSearch.Utils
             AssemblyProductAttribute productAttr =
             ((AssemblyProductAttribute)Attribute.GetCustomAttribute(
              Assembly.GetExecutingAssembly(), typeof(AssemblyProductAttribute)));
-            writer.Write(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\" + companyAttr.Company + @"\" + productAttr.Product + @"\");
+            writer.Write(Environment.GetFolderPath(folder) + @"\" + companyAttr.Company + @"\" + productAttr.Product + @"\");
         }
     }
 }
