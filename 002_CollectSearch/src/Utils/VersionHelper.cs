@@ -193,6 +193,15 @@ namespace CollectSearch.Utils
 
         private void Completed(object sender, AsyncCompletedEventArgs e)
         {
+            WebClient downloadClient = sender as WebClient;
+            if (downloadClient != null)
+                downloadClient.Dispose();
+            if (e.Error != null || e.Cancelled)
+            {
+                if (System.IO.File.Exists(MSIFilePath))
+                    System.IO.File.Delete(MSIFilePath);
+                return;
+            }
             //Show a prompt to user if he wants to update client
             MessageBoxResult result = UIControls.MessageWindow.ShowMessage(CollectSearch.GUI.LocalResources.MainToolbarViewRes.UpdateCaption, CollectSearch.GUI.LocalResources.MainToolbarViewRes.UpdatePromptMsg, MessageBoxButton.YesNo, MessageBoxImage.Question);
             // Process message box results 
@@ -251,6 +260,7 @@ namespace CollectSearch.Utils
             {
                 if (verObj.CompareVersionNumbers(strLocalVersion, strSoftwareVersion) < 0)
                 {
+                    CancelDelayUpgradeTimer();
                     verObj.SilentDownloadNewVersion();
                 }
             }
