@@ -32,6 +32,8 @@ namespace CollectSearch.Tests
             _listener.Prefixes.Add(_site);
             _listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
+            // Mono's listener fails every request it reads after AngleSharp has registered its code pages, unless it read one before.
+            try { new WebClient().DownloadString(_site); } catch (WebException) { }
         }
 
         private void Serve()
@@ -96,6 +98,40 @@ namespace CollectSearch.Tests
 
             Assert.Contains("\"" + _site + "news/other.html\"", File.ReadAllText(Path.Combine(_dir, "page.htm")));
             Assert.Equal(new[] { "picture" }, Directory.GetFiles(Path.Combine(_dir, "page")).Select(File.ReadAllText));
+        }
+
+        [Fact]
+        public void FrameSourcesResolveAgainstThePageAndOtherSourcesStay()
+        {
+            IHTMLDocument2 page = new HTMLDocumentClass();
+            page.write("<html><body><iframe src=\"frame.html\"></iframe><iframe src=\"../top.html\"></iframe>"
+                + "<iframe src=\"//cdn.example/ad.html\"></iframe><object data=\"clip.swf\"></object><embed src=\"clip.swf\"></body></html>");
+            page.close();
+
+            new HtmlProcessor(page, _site + "news/page.html", "Page")
+                .saveHtmlPage((HTMLDocument)page, _dir + Path.DirectorySeparatorChar, "page.htm", _site + "news/page.html");
+
+            string saved = File.ReadAllText(Path.Combine(_dir, "page.htm"));
+            Assert.Contains("src=\"" + _site + "news/frame.html\"", saved);
+            Assert.Contains("src=\"" + _site + "top.html\"", saved);
+            Assert.Contains("src=\"http://cdn.example/ad.html\"", saved);
+            Assert.Contains("<embed src=\"clip.swf\">", saved);
+        }
+
+        [Fact]
+        public void StyleBlockImportTwoFoldersUpIsSavedWithThePage()
+        {
+            _files["/style.css"] = "body { color: red; }";
+            IHTMLDocument2 page = new HTMLDocumentClass();
+            page.write("<html><head><style>@import url(\"../../style.css\");</style></head><body></body></html>");
+            page.close();
+
+            new HtmlProcessor(page, _site + "a/b/page.html", "Page")
+                .saveHtmlPage((HTMLDocument)page, _dir + Path.DirectorySeparatorChar, "page.htm", _site + "a/b/page.html");
+
+            string[] resources = Directory.GetFiles(Path.Combine(_dir, "page"));
+            Assert.Equal(new[] { "body { color: red; }" }, resources.Select(File.ReadAllText));
+            Assert.Contains("url(\"./page/" + Path.GetFileName(resources[0]) + "\")", File.ReadAllText(Path.Combine(_dir, "page.htm")));
         }
 
         [Fact]
