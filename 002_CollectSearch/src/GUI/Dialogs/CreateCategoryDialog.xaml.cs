@@ -54,9 +54,10 @@ namespace CollectSearch.GUI.Dialogs
 
             //Category Not Created before, OK, Create new Category data
             var dbContext = DataRepository.GetDatabasesContext();
+            Category newCategory = null;
             try
             {
-                var newCategory = Category.CreateCategory(DataRepository.GetTableNextID(DataRepository.DbTableName.Category),
+                newCategory = Category.CreateCategory(DataRepository.GetTableNextID(DataRepository.DbTableName.Category),
                     categoryName);
                 newCategory.Workspace = dbContext.Workspaces.FirstOrDefault();
                 dbContext.AddToCategories(newCategory);
@@ -68,6 +69,10 @@ namespace CollectSearch.GUI.Dialogs
             catch (Exception ex)
             {
                 NewCategory = null;
+                if (newCategory != null && newCategory.EntityState != System.Data.EntityState.Detached)
+                {
+                    dbContext.Detach(newCategory);
+                }
                 Global.Logger.Error("Error error logging", ex);
                 MessageWindow.ShowMessage(LocalResources.CreateCategoryDialogRes.CategoryNameMsgCaption,
                     ex.Message, MessageBoxButton.OK, MessageBoxImage.Error);
