@@ -137,6 +137,12 @@ namespace CollectSearch.GUI.Dialogs
                 }
 
                 Global.Logger.Error("Error error logging", ex);
+
+                UIControls.MessageWindow.ShowMessage(
+                    LocalResources.CreateCategoryDialogRes.CreateTagCaption,
+                    LocalResources.TagDialogRes.CreateTagFailMsg,
+                    MessageBoxButton.OK,
+                    MessageBoxImage.Error);
             }
 
             this.Close();
