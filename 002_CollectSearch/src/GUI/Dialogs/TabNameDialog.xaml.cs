@@ -28,8 +28,6 @@ namespace CollectSearch.GUI.Dialogs
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            DialogResult = true;
-
             string tabName = txtBoxTabName.Text;
             if (string.IsNullOrEmpty(tabName))
             {
@@ -53,6 +51,7 @@ namespace CollectSearch.GUI.Dialogs
             }
 
             NewTabName = tabName;
+            DialogResult = true;
             Close();
         }
         private void btnCancel_Click(object sender, RoutedEventArgs e)
