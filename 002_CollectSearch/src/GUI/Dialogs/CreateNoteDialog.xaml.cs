@@ -18,7 +18,6 @@ namespace CollectSearch.GUI.Dialogs
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            DialogResult = true;
             var noteName = txtBoxNoteName.Text;
             if (string.IsNullOrEmpty(noteName))
             {
@@ -39,6 +38,7 @@ namespace CollectSearch.GUI.Dialogs
             }
 
             NewNote = noteName;
+            DialogResult = true;
 
             Close();
         }
