@@ -396,9 +396,9 @@ namespace CollectSearch.GUI.ViewModels
                     int tagNextID = DataRepository.GetTableNextID(DataRepository.DbTableName.Tag);
                     foreach (string tag in tagList)
                     {
-                        // The test is against the snapshot taken before this loop, not against the
-                        // collection as it grows.
-                        if (!oldTags.Any(x => x.TagName != null && x.TagName.ToLower().Trim() == tag.ToLower().Trim()))
+                        // The test is against the collection as it grows, so a name repeated in the
+                        // text is added once.
+                        if (!CurrentProject.Tags.Any(x => x.TagName != null && x.TagName.ToLower().Trim() == tag.ToLower().Trim()))
                         {
                             //see whether tag in already exists in table
                             Tag newTag = DataRepository.GetDatabasesContext().Tags.Where(x => x.TagName != null && x.TagName.ToLower().Trim() == tag.ToLower().Trim()).FirstOrDefault();
