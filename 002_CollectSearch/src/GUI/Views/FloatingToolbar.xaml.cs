@@ -602,6 +602,7 @@ namespace CollectSearch.GUI.Views
 
         protected override void OnStateChanged(EventArgs e)
         {
+            base.OnStateChanged(e);
             if (WindowState == WindowState.Minimized && putInSysTray)
             {
                 try
