@@ -205,6 +205,7 @@ namespace CollectSearch.GUI.Views {
                 }
 
                 if (newWidth == 0 || newHeight == 0) {
+                    img.Dispose();
                     return;
                 }
                 try {
@@ -223,6 +224,7 @@ namespace CollectSearch.GUI.Views {
                     this.imgThumbnail.Height = newHeight;
                 }
                 catch (Exception ex) {
+                    img.Dispose();
                     Global.Logger.Error("Error error logging", ex);
                 }
             }
