@@ -368,23 +368,35 @@ namespace CollectSearch.GUI.Views
                 W = (int)(80 / ratio);
                 H = 80;
             }
-            img2 = img1.GetThumbnailImage(W, H, null, System.IntPtr.Zero);
-            img2.Save(ThumbnailPath);
-            if (ratio < 1)
+            try
             {
-                W = 90;
-                H = (int)(90 * ratio);
+                img2 = img1.GetThumbnailImage(W, H, null, System.IntPtr.Zero);
+                img2.Save(ThumbnailPath);
+                if (ratio < 1)
+                {
+                    W = 90;
+                    H = (int)(90 * ratio);
+                }
+                else
+                {
+                    W = (int)(80 / ratio);
+                    H = 80;
+                }
+                img3 = img1.GetThumbnailImage(W, H, null, System.IntPtr.Zero);
+                img3.Save(ThumbnailPath);
             }
-            else
+            finally
             {
-                W = (int)(80 / ratio);
-                H = 80;
+                img1.Dispose();
+                if (img2 != null)
+                {
+                    img2.Dispose();
+                }
+                if (img3 != null)
+                {
+                    img3.Dispose();
+                }
             }
-            img3 = img1.GetThumbnailImage(W, H, null, System.IntPtr.Zero);
-            img3.Save(ThumbnailPath);
-            img1.Dispose();
-            img2.Dispose();
-            img3.Dispose();
             Globals.OpenProject.ThumbnailFileUpdateTime = DateTime.UtcNow;
             Globals.OpenProject.LastModifyTime = DateTime.UtcNow;
              Globals.SaveToDabase();
