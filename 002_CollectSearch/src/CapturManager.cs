@@ -340,11 +340,20 @@ namespace CollectSearch
                 w = (int)(80 / ratio);
                 h = 80;
             }
-            thumbnail = orgImage.GetThumbnailImage(w, h, null, new System.IntPtr());
+            try
+            {
+                thumbnail = orgImage.GetThumbnailImage(w, h, null, new System.IntPtr());
 
-            thumbnail.Save(_captureDoc.SavePath + this._saveFile + "_smallnals.png");
-            orgImage.Dispose();
-            thumbnail.Dispose();
+                thumbnail.Save(_captureDoc.SavePath + this._saveFile + "_smallnals.png");
+            }
+            finally
+            {
+                orgImage.Dispose();
+                if (thumbnail != null)
+                {
+                    thumbnail.Dispose();
+                }
+            }
         }
 
         public void UpdateMyUI(Record myRefInfo)
