@@ -118,9 +118,9 @@ namespace CollectSearch.GUI.Managers
                 ProjectBasedMessenger.NotifyColleagues("Tab item Selected New Video Link Record", record);
             }
             else if ((record.RecordType.ToLower() == StringEnum.stringValueOf(DocumentType.DOCUMENT).ToLower())
-                     && ((record.FileExtension != ".htm") && (record.FileExtension != ".html") && (record.FileExtension != ".pdf")
-                         && (record.FileExtension != ".txt") && (record.FileExtension != ".doc") && (record.FileExtension != ".docx")
-                         && (record.FileExtension != ".xls") && (record.FileExtension != ".xlsx") && (record.FileExtension != ".ppt") && (record.FileExtension != ".pptx")
+                     && ((record.FileExtension.ToLower() != ".htm") && (record.FileExtension.ToLower() != ".html") && (record.FileExtension.ToLower() != ".pdf")
+                         && (record.FileExtension.ToLower() != ".txt") && (record.FileExtension.ToLower() != ".doc") && (record.FileExtension.ToLower() != ".docx")
+                         && (record.FileExtension.ToLower() != ".xls") && (record.FileExtension.ToLower() != ".xlsx") && (record.FileExtension.ToLower() != ".ppt") && (record.FileExtension.ToLower() != ".pptx")
                         )
                     )
             {
