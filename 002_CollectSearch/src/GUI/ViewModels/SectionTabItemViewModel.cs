@@ -164,7 +164,7 @@ namespace CollectSearch.GUI.ViewModels
                 viewType = typeof(LinkPageView);
             else if (type == "webvideo" || type == "web video")
                 viewType = typeof(WebVideoView);
-            else if (type == "document" && !webDocuments.Contains(record.FileExtension))
+            else if (type == "document" && !webDocuments.Contains(record.FileExtension.ToLower()))
                 viewType = typeof(FilePageView);
             else if (type == "webimage" || type == "webpage" || type == "web page" || type == "email" || type == "web mail" || type == "document")
                 viewType = typeof(WebPageView);
