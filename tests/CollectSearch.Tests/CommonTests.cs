@@ -39,5 +39,15 @@ namespace CollectSearch.Tests
             Messengers.ProjectBasedMessenger.NotifyColleagues("Request Sub TabItem to load the record", mail);
             Assert.Same(mail, shown);
         }
+
+        [Fact]
+        public void LogFolderPatternUsesTheFolderItNames()
+        {
+            log4net.Util.PatternString pattern = new log4net.Util.PatternString();
+            pattern.AddConverter("folder", typeof(CollectSearch.Utils.SpecialFolderPatternConverter));
+            pattern.ConversionPattern = "%folder{ApplicationData}";
+            pattern.ActivateOptions();
+            Assert.StartsWith(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\", pattern.Format());
+        }
     }
 }
