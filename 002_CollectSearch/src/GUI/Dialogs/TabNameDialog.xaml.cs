@@ -39,7 +39,7 @@ namespace CollectSearch.GUI.Dialogs
                 return;
             }
 
-            if (tabName.Length > Globals.MAX_CATEGORY_NAME_LEN)
+            if (tabName.Length > Globals.MAX_TAB_NAME_LEN)
             {
                 tabName = string.Empty;
 
