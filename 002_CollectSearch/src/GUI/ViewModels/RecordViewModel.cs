@@ -172,10 +172,11 @@ namespace CollectSearch.GUI.ViewModels
                 var tabList = DataRepository.GetDatabasesContext().Tabs.Where(t => t.Project.ProjectID == project.ProjectID && t.TabIndex != 99).OrderBy(t => t.TabIndex).ToList();
                 this.CurrentProjectTabs = tabList;
             }
-            catch (Exception)
+            catch (Exception e)
             {
                 // A failed query leaves the list null, so the section selector shows nothing
                 // instead of throwing.
+                Utilities.Global.Global.Logger.Error("Error loading project sections", e);
                 this.CurrentProjectTabs = null;
             }
         }
@@ -188,6 +189,7 @@ namespace CollectSearch.GUI.ViewModels
         {
             //Reset all stuff in record info to default value
             this.CurrentRecord = null;
+            this.ExportExcluded = null;
             this.CurrentRecordTitle = null;
             this.CurrentRecordSource = null;
             this.CurrentRecordLink = null;
@@ -214,6 +216,8 @@ namespace CollectSearch.GUI.ViewModels
             if (rec.RecordType == "Email") return;
             // From here to the end of the method, setters change the entity but do not save.
             _isLoadingRecord = true;
+            try
+            {
 
             // Built only once and kept across later loads.
             if (Ratings == null)
@@ -286,8 +290,11 @@ namespace CollectSearch.GUI.ViewModels
             // Setting CurrentRecordTabID above marks the section as changed, so the flag is
             // cleared here to keep the move command disabled right after a load.
             _isTabChanged = false;
-
-            _isLoadingRecord = false;
+            }
+            finally
+            {
+                _isLoadingRecord = false;
+            }
         }
 
         #endregion // Private implementations
@@ -687,9 +694,11 @@ namespace CollectSearch.GUI.ViewModels
                         }
                     }
                 }
-                catch
+                catch (Exception e)
                 {
+                    Utilities.Global.Global.Logger.Error("Error updating record tags", e);
                     cTags = null;
+                    return deletedTags;
                 }
 
             }
