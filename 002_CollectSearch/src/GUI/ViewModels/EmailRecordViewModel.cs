@@ -56,8 +56,8 @@ namespace CollectSearch.GUI.ViewModels
         /// </summary>
         private bool _isTabChanged;
         /// <summary>
-        /// Section id the record had before the latest CurrentRecordTabID change, used by
-        /// MoveRecordTab as the source of the move.
+        /// Section id the record had before the first CurrentRecordTabID change since the load or
+        /// the last move, used by MoveRecordTab as the source of the move.
         /// </summary>
         private int _previousRecordTabID;
         private int _currentRecordTabID;
@@ -424,7 +424,8 @@ namespace CollectSearch.GUI.ViewModels
                 // id and the changed flag alone.
                 if (_currentRecordTabID != value)
                 {
-                    _previousRecordTabID = _currentRecordTabID;
+                    if (!_isTabChanged)
+                        _previousRecordTabID = _currentRecordTabID;
                     _currentRecordTabID = value;
                     // Looks the section up by id in Globals.OpenProject; an id not found there
                     // leaves the record with no section. Nothing is saved here, and the move is
