@@ -387,9 +387,8 @@ namespace CollectSearch.GUI.ViewModels
             {
                 try
                 {
-                    // Split keeps spaces and empty entries: 'a, b' gives 'a' and ' b'. Comparisons
-                    // trim, but a new Tag is created with the untrimmed entry.
-                    tagList = tagString.Split(',').ToList();
+                    // Each entry is trimmed and empty entries are dropped: 'a, b,' gives 'a' and 'b'.
+                    tagList = tagString.Split(',').Select(x => x.Trim()).Where(x => x.Length > 0).ToList();
                     List<Tag> oldTags = CurrentProject.Tags.Where(x => x.TagName != null).ToList();
                     // The next id is fetched once, and each new Tag created in this pass takes it
                     // and increments. Two new names therefore get consecutive ids, e.g. 40 and 41.
@@ -422,11 +421,12 @@ namespace CollectSearch.GUI.ViewModels
                         }  
                     }
                 }
-                catch
+                catch (Exception e)
                 {
-                    // A failure is caught. Changes made before it stay on the collection, and the
-                    // save and summary notice below still run.
+                    // A failure is logged and ends the update before the save and summary notice.
+                    Utilities.Global.Global.Logger.Error("Error updating project tags", e);
                     tagList = null;
+                    return tagRelease;
                 }
             }
             else//empty: all tags are removed
