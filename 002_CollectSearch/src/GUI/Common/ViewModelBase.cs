@@ -100,9 +100,13 @@ namespace CollectSearch.GUI.Common
         public void SetBackgroundWorkerFinished(BackgroundWorker backgroundWorker)
         {
             // A worker that its completion handler has already removed is ignored here.
-            if (_backgroundWorkers.Contains(backgroundWorker))
+            bool removed;
+            lock (_backgroundWorkers)
+                removed = _backgroundWorkers.Remove(backgroundWorker);
+            if (removed)
             {
-                this.RemoveBackgroundWorker(backgroundWorker);
+                NotifyPropertyChanged("RunningBackgroundWorkers");
+                NotifyPropertyChanged("Processing");
             }
         }
 
