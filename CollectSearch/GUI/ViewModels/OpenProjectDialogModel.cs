@@ -109,7 +109,7 @@ namespace CollectSearch.GUI.ViewModels
 
             DateTime[] newDates = sortedYears.ToArray();
             List<string> listYears = new List<string>();
-            List<YearNodeViewModel2> foo = new List<YearNodeViewModel2>();
+            List<YearNodeViewModel2> years = new List<YearNodeViewModel2>();
 
             foreach (DateTime dt in newDates)
             {
@@ -117,11 +117,11 @@ namespace CollectSearch.GUI.ViewModels
                 {
                     listYears.Add(dt.Year.ToString());
                     YearNodeViewModel2 item = new YearNodeViewModel2(dt, rootItem);
-                    foo.Add(item);
+                    years.Add(item);
                 }
             }
 
-            YearList = foo;
+            YearList = years;
         }
 
         public void LoadTopTree()
