@@ -204,16 +204,16 @@ namespace CollectSearch.GUI.Views
                         return;
                     }
                     string last = path.Substring(keyPos + key.Length);
-                    int flag = last.IndexOf("\\");
-                    if (flag == -1)
+                    int slashPos = last.IndexOf("\\");
+                    if (slashPos == -1)
                     {
                         return;
                     }
-                    string aaaa = last.Substring(0, flag);
-                    int index = aaaa.IndexOf("_");
-                    string cc = aaaa.Substring(index + 1, aaaa.Length - index - 1);
-                    if (cc == null) return;
-                    id = int.Parse(cc);
+                    string recordFolder = last.Substring(0, slashPos);
+                    int index = recordFolder.IndexOf("_");
+                    string idText = recordFolder.Substring(index + 1, recordFolder.Length - index - 1);
+                    if (idText == null) return;
+                    id = int.Parse(idText);
                     Globals.IsSummaryNavigating = true;
                     ProjectBasedMessenger.NotifyColleagues("Summary Navigating make Tab Switch for New Record with ID", id);
                 }
