@@ -72,7 +72,6 @@ namespace CollectSearch.Capture
         /// <returns></returns>
         public IHTMLDocument2 GetHtmlDocument(string url)
         {
-            string savePath = SavePath;
             TempFile objTempFiles = new TempFile();
             string objPath = objTempFiles.GetNextTempFile(url);
             if (objPath != null)
