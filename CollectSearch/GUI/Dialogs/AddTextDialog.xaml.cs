@@ -14,7 +14,6 @@ namespace CollectSearch.GUI.Dialogs
     {
         int myFont = 5;
         Color selectColor;
-        Color selectBackColor;
         public int MyFont
         {
             get
@@ -132,7 +131,6 @@ namespace CollectSearch.GUI.Dialogs
                 string color = "#54" + hex;
                 System.Windows.Media.Color c = (Color)ColorConverter.ConvertFromString(color);
                 backColor.Background = new SolidColorBrush(Color.FromArgb(c.A, c.R, c.G, c.B));
-                selectBackColor = c;
             }
         }
 
