@@ -1299,13 +1299,10 @@ namespace CollectSearch.GUI.ViewModels
                 recordManager.MoveRecordProject(record, destinTabId);
 
                 DataLayer.Tab tab = DataLayer.DataRepository.GetDatabasesContext().Tabs.FirstOrDefault(x => x.TabID == destinTabId);
-                if (tab == null)
-                {
-                    Mouse.OverrideCursor = null;
-                    return;
-                }
-
                 Mouse.OverrideCursor = null;
+                if (tab == null)
+                    return;
+
                 // When IsOpenRecord is set, the destination project is loaded and a message asks
                 // for the moved record to be selected by its ID. Otherwise only the source tab's
                 // grid is reloaded.
