@@ -42,8 +42,8 @@ namespace CollectSearch.GUI.Managers
         public static NavigatingManager GetInstance()
         {
             // Returns null until a project messenger exists. An emptied messenger registry means
-            // this handler's subscription is gone, so it is restored and the history starts over;
-            // CurrentIndex keeps its old value.
+            // this handler's subscription is gone, so it is restored and the history starts over
+            // from index 0.
             if (ProjectBasedMessenger == null)
             {
                 return null;
@@ -60,6 +60,7 @@ namespace CollectSearch.GUI.Managers
                     {
                         Instance.RegisterMessage();
                         Instance.NavigationHistory.Clear();
+                        Instance.CurrentIndex = 0;
                     }
                     return Instance;
                 }
@@ -197,14 +198,13 @@ namespace CollectSearch.GUI.Managers
             if (tempList.Count > 1)
             {
                 // With repeated views, the position is trusted only if the entry at CurrentIndex
-                // holds the open record. Otherwise the step goes back from the record's earliest
-                // view. Stepping back from CurrentIndex requires it to be above 1, so index 0 is
-                // never reached this way.
+                // holds the open record. Otherwise the step goes back from the record's latest
+                // view. Stepping back from CurrentIndex requires it to be above 0.
                 if (NavigationHistory.Values[CurrentIndex] != Globals.OpenRecord.RecordID)
-                    ToBeRemoved = NavigationHistory.LastOrDefault((x => (x.Key < tempList.First()))).Key;
+                    ToBeRemoved = NavigationHistory.LastOrDefault((x => (x.Key < tempList.Last()))).Key;
                 else
                 {
-                    if (CurrentIndex > 1)
+                    if (CurrentIndex > 0)
                         ToBeRemoved = NavigationHistory.Keys[CurrentIndex - 1];
                     else
                         return -1;
