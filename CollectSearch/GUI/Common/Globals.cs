@@ -656,16 +656,11 @@ namespace CollectSearch.GUI.Common
         public static string GenerateSessionId()
         {
             string sessionId = null;
-            string keyfactor = GetIpAddress()
-                                    + Environment.ProcessorCount + "/"
-                                    + Environment.MachineName + "/"
-                                    + Environment.UserDomainName + "\\"
-                                    + Thread.CurrentPrincipal.Identity.Name + "/"
-                                    + DateTime.Now;
-
-            MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
-            byte[] data = Encoding.UTF8.GetBytes(keyfactor);
-            data = md5.ComputeHash(data);
+            byte[] data = new byte[16];
+            using (RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider())
+            {
+                rng.GetBytes(data);
+            }
             StringBuilder sb = new StringBuilder();
 
             foreach (byte dataByte in data)
