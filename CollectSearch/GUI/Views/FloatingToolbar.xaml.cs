@@ -201,7 +201,7 @@ namespace CollectSearch.GUI.Views
 
         private void Icon_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            (this.Parent as Window).DragMove();
+            this.DragMove();
         }
 
 
