@@ -278,7 +278,10 @@ namespace CollectSearch.GUI.Views
             {
                 return;
             }
-            SaveCollectionThumbnals(openFileDlg.FileName);
+            if (!SaveCollectionThumbnals(openFileDlg.FileName))
+            {
+                return;
+            }
 
             string projectPath = Globals.GetProjectPath(Globals.OpenProject);
             string ThumbnailPath = projectPath + "Meta\\" + "CollectionSmallnals.png";
@@ -330,12 +333,12 @@ namespace CollectSearch.GUI.Views
             return Path.GetFileName(copyImageFileName);
         }
 
-        private void SaveCollectionThumbnals(string copyImageFile)
+        private bool SaveCollectionThumbnals(string copyImageFile)
         {
 
             if (Globals.OpenProject == null)
             {
-                return;
+                return false;
             }
             string projectPath = Globals.GetProjectPath(Globals.OpenProject);
             string ThumbnailPath = projectPath + @"Meta\CollectionSmallnals.png";
@@ -351,7 +354,9 @@ namespace CollectSearch.GUI.Views
             }
             catch (Exception ex)
             {
-                return;
+                UIControls.MessageWindow.ShowMessage(LocalResources.PictureViewRes.OpenPictureCaption, LocalResources.PictureViewRes.OpenPictureFailMsg,
+                    MessageBoxButton.OK, MessageBoxImage.Warning);
+                return false;
             }
             double maxH = (double)img1.Height;
             double maxW = (double)img1.Width;
@@ -400,7 +405,7 @@ namespace CollectSearch.GUI.Views
             Globals.OpenProject.ThumbnailFileUpdateTime = DateTime.UtcNow;
             Globals.OpenProject.LastModifyTime = DateTime.UtcNow;
              Globals.SaveToDabase();
-
+            return true;
 
 
         }
