@@ -352,7 +352,8 @@ namespace CollectSearch.GUI.ViewModels
         /// <summary>
         /// The raw text is stored before trimming, so the field keeps what was typed. UpdateTags
         /// gets it trimmed and stripped of trailing commas, e.g. ' a, b,, ' updates from 'a, b'.
-        /// Any non-null set runs UpdateTags even if unchanged; null only clears the field.
+        /// Any non-null set runs UpdateTags even if unchanged; null only clears the field. Either
+        /// way the change is announced.
         /// </summary>
         public string CurrentProjectTags
         {
@@ -368,8 +369,8 @@ namespace CollectSearch.GUI.ViewModels
                     _isDirty = true;
                     Globals.ReCreateSummary = true;
                     UpdateTags(value);
-                    RaisePropertyChanged("CurrentProjectTags");                    
                 }
+                RaisePropertyChanged("CurrentProjectTags");
             }
         }
        
