@@ -285,10 +285,10 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
                     foreach (IHTMLElement img in htmlDoc.all.tags("IMG") as IHTMLElementCollection)
                     {
                         string orgValue = img.getAttribute(IMG_SRC, 0).ToString();
-                        if (!orgValue.StartsWith("file:/"))
+                        if (!orgValue.StartsWith("file:/") && !orgValue.StartsWith("http"))
                         {
                             orgValue = orgValue.Substring(orgValue.IndexOf(@"./") + 1);
-                            string newValue = @"file:///" + sourcePath.Replace(@"\", @"/") + orgValue;
+                            string newValue = @"file:///" + sourcePath.Replace(@"\", @"/") + "/" + orgValue.TrimStart('/');
                             img.setAttribute(IMG_SRC, newValue, 0);
                         }
                     }
@@ -362,8 +362,11 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
                     foreach (IHTMLElement img in htmlDoc.all.tags("IMG") as IHTMLElementCollection)
                     {
                         string orgValue = img.getAttribute(IMG_SRC, 0).ToString();
-                        orgValue = @"./" + orgValue.Substring(orgValue.IndexOf("Webpage/") + "Webpage/".Length);
-                        img.setAttribute(IMG_SRC, orgValue, 0);
+                        if (orgValue.IndexOf("Webpage/") != -1)
+                        {
+                            orgValue = @"./" + orgValue.Substring(orgValue.IndexOf("Webpage/") + "Webpage/".Length);
+                            img.setAttribute(IMG_SRC, orgValue, 0);
+                        }
                     }
 
                 }
@@ -457,6 +460,11 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
                 catch (Exception exc)
                 {
                     Console.WriteLine(exc.Message);
+                    if (tw != null)
+                    {
+                        tw.Close();
+                    }
+                    throw;
                 }
                 #endregion
 
@@ -468,7 +476,9 @@ namespace CollectSearch.GUI.Views.SubTabItemViews
             }
             catch
             {
-                webPageEditor.ContentHtml = "";
+                MessageWindow.ShowMessage(LocalResources.SubTabHelperRes.SaveFileCaption, LocalResources.SubTabHelperRes.SaveFileFailedMsg,
+                    MessageBoxButton.OK, MessageBoxImage.Hand);
+                return;
             }
 
             Globals.OpenRecord.LastModifyTime = DateTime.UtcNow;
