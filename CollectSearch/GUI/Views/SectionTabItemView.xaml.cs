@@ -154,8 +154,15 @@ namespace CollectSearch.GUI.Views
                     string filepath = Globals.GetProjectPath(Globals.OpenProject) + "Note\\" + objRecord.FileName;
                     File.WriteAllText(filepath, String.Empty);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Utilities.Global.Global.Logger.Error("Error error logging", ex);
+                    UIControls.MessageWindow.ShowMessage(CreateNoteDialogRes.CreateNoteCaption, ex.Message, MessageBoxButton.OK, MessageBoxImage.Error);
+                    if (objRecord.EntityState == System.Data.EntityState.Added)
+                    {
+                        jitnaDataContext.Detach(objRecord);
+                        return;
+                    }
                 }
 
                 var tabItemViewModel = this.DataContext as SectionTabItemViewModel;
