@@ -890,6 +890,7 @@ namespace CaptureUtils
                         catch (Exception err)
                         {
                             Utilities.Global.Global.Logger.Error("Error error logging", err);
+                            throw;
                         }
                     }
 
@@ -921,6 +922,7 @@ namespace CaptureUtils
                 Application.Current.Properties["progressBar"] = "OPERATION_CANCELED";
                 
                 Utilities.Global.Global.Logger.Error("Error error logging", err);
+                throw;
             }
         }
 
