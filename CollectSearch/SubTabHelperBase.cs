@@ -76,6 +76,8 @@ namespace CollectSearch
                     }
                     catch (Exception ex1)
                     {
+                        UIControls.MessageWindow.ShowMessage(vcl.SaveFileCaption, vcl.SaveFileFailedMsg,
+                               System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
                         Utilities.Global.Global.Logger.Error("Error error logging", ex1);
                     }
 
