@@ -253,7 +253,8 @@ namespace CollectSearch
                     {
                         if (File.Exists(movedPath))
                         {
-                            movedPath = Path.GetDirectoryName(movedPath) + "\\" + Path.GetFileNameWithoutExtension(movedPath) + "2" + Path.GetExtension(movedPath);
+                            while (File.Exists(movedPath))
+                                movedPath = Path.GetDirectoryName(movedPath) + "\\" + Path.GetFileNameWithoutExtension(movedPath) + "2" + Path.GetExtension(movedPath);
                             newFileName = Path.GetFileNameWithoutExtension(movedPath);
                             File.Move(curPath, movedPath);
                         }
