@@ -183,15 +183,11 @@ namespace CollectSearch.GUI.Dialogs
                 return;
             }
 
-            _recentList = null;
-            if (_recentList == null || (_recentList.Count > 0 && _recentList[0].LastAccessTime != myQuery[0].AccessedTimeStamp))
-            {
-                _recentList = new List<ProjectDisplayData>();
+            _recentList = new List<ProjectDisplayData>();
 
-                foreach (Project p in myQuery)
-                {
-                    _recentList.Add(new ProjectDisplayData(p));
-                }
+            foreach (Project p in myQuery)
+            {
+                _recentList.Add(new ProjectDisplayData(p));
             }
             
             vm.ProjectList = _recentList;
